@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using Localization;
+
+#nullable disable
+namespace Activation
+{
+  /// <summary>
+  /// Wraps the token's PKCS#11 library. All calls into it go through ReadTokenInfo under SyncRoot,
+  /// so initialize and finalize never overlap between threads.
+  /// </summary>
+  public static class TokenLibrary
+  {
+    private const uint Success = 0;
+    private const uint FlagBit16 = 65536 /*0x010000*/;
+    private const uint FlagBit17 = 131072 /*0x020000*/;
+    private const uint FlagBit18 = 262144 /*0x040000*/;
+    private const string LibraryName = "akisp11";
+    private static bool libraryLoaded = false;
+    /// <summary>
+    /// This is the minimum used-memory figure that IsTokenValid accepts, in the same units as
+    /// TotalMemory minus FreeMemory.
+    /// </summary>
+    public const uint ValidityThreshold = 4500;
+    /// <summary>
+    /// This lock is public so callers can serialize their own work with ReadTokenInfo's
+    /// initialize/finalize cycle.
+    /// </summary>
+    public static readonly object SyncRoot = new object();
+    private static string libraryPath = StringTable.GetText0();
+    /// <summary>
+    /// This shared result is returned for every failure path. Callers should treat it as read-only,
+    /// because its setters would change it for everyone.
+    /// </summary>
+    public static readonly TokenLibrary.TokenInfo UnavailableToken = new TokenLibrary.TokenInfo(false, StringTable.GetText0(), 0U, 0U);
+
+    /// <summary>
+    /// Every import names "akisp11". The resolver registered in TryLoadLibrary maps that name to
+    /// the file it found, so these calls must not run before it succeeds.
+    /// </summary>
+    [DllImport("akisp11", EntryPoint = "C_Initialize")]
+    private static extern uint InitializeLibrary(nint reserved);
+
+    [DllImport("akisp11", EntryPoint = "C_Finalize")]
+    private static extern uint FinalizeLibrary(nint reserved);
+
+    [DllImport("akisp11", EntryPoint = "C_GetSlotList")]
+    private static extern uint GetSlotList(bool tokenPresent, [Out] uint[] slots, ref uint count);
+
+    [DllImport("akisp11", EntryPoint = "C_GetSlotList")]
+    private static extern uint GetSlotList(bool tokenPresent, nint slots, ref uint count);
+
+    [DllImport("akisp11", EntryPoint = "C_GetTokenInfo")]
+    private static extern uint GetTokenInfo(uint slotId, nint info);
+
+    public static string LibraryPath
+    {
+      get => TokenLibrary.libraryPath;
+      private set => TokenLibrary.libraryPath = value;
+    }
+
+    /// <summary>
+    /// Searches fixed candidate paths, then recursive matches under the install folders, and takes
+    /// the first file that exists. The system directory comes first, then the direct paths, then
+    /// the search results. The resolver can be set only once per assembly, so the loaded flag
+    /// guards against a second registration.
+    /// </summary>
+    internal static bool TryLoadLibrary()
+    {
+      // The resolver is built before the flag check, so a repeat call allocates it and then
+      // discards it.
+      TokenLibrary.LibraryResolver resolver = new TokenLibrary.LibraryResolver();
+      if (TokenLibrary.libraryLoaded)
+        return true;
+      string folderPath1 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+      string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+      string[] strArray = new string[4]
+      {
+        Path.Combine(folderPath1, StringTable.GetText252()),
+        Path.Combine(folderPath2, StringTable.GetText252()),
+        Path.Combine(folderPath1, StringTable.GetText270()),
+        Path.Combine(folderPath2, StringTable.GetText270())
+      };
+      List<string> stringList = new List<string>()
+      {
+        Path.Combine(Environment.SystemDirectory, StringTable.GetText271())
+      };
+      foreach (string str in strArray)
+      {
+        stringList.Add(Path.Combine(str, StringTable.GetText271()));
+        stringList.Add(Path.Combine(str, StringTable.GetText257(), StringTable.GetText271()));
+      }
+      foreach (string path in strArray)
+      {
+        if (Directory.Exists(path))
+        {
+          try
+          {
+            string searchPattern = StringTable.GetText271();
+            // This scans whole subtrees. Access or IO errors in one folder are ignored so the
+            // remaining folders are still searched.
+            stringList.AddRange((IEnumerable<string>) Directory.GetFiles(path, searchPattern, SearchOption.AllDirectories));
+          }
+          catch
+          {
+          }
+        }
+      }
+      resolver.LibraryFile = stringList.FirstOrDefault<string>(
+              (Func<string, bool>) (candidate => File.Exists(candidate)));
+      // If no candidate exists, the flag stays false, so the next call searches the disk again.
+      if (resolver.LibraryFile == null)
+        return false;
+      NativeLibrary.SetDllImportResolver(typeof (TokenLibrary).Assembly, new DllImportResolver(resolver.ResolveLibrary));
+      TokenLibrary.libraryLoaded = true;
+      TokenLibrary.LibraryPath = resolver.LibraryFile;
+      return true;
+    }
+
+    /// <summary>
+    /// Returns the state of the token in the first slot with a token present, or UnavailableToken
+    /// on any error. Each call initializes the library and then finalizes it.
+    /// </summary>
+    public static TokenLibrary.TokenInfo ReadTokenInfo()
+    {
+      lock (TokenLibrary.SyncRoot)
+      {
+        if (!TokenLibrary.TryLoadLibrary())
+          return TokenLibrary.UnavailableToken;
+        bool initialized = false;
+        try
+        {
+          switch (TokenLibrary.InitializeLibrary(IntPtr.Zero))
+          {
+            case 0:
+            // 401 (CKR_CRYPTOKI_ALREADY_INITIALIZED) is treated as success. It still sets
+            // initialized, so the finally block finalizes the library even if another caller set
+            // it up.
+            case 401:
+              initialized = true;
+              uint slotCount = 0;
+              // The first call, with a null buffer, only asks for the count. Zero slots means no
+              // token is inserted.
+              if (TokenLibrary.GetSlotList(true, IntPtr.Zero, ref slotCount) != 0U || slotCount == 0U)
+                return TokenLibrary.UnavailableToken;
+              uint[] slots = new uint[(int) slotCount];
+              // The count may change between the two calls. It is written back, but only slots[0]
+              // is used.
+              if (TokenLibrary.GetSlotList(true, slots, ref slotCount) != 0U)
+                return TokenLibrary.UnavailableToken;
+              // The 1024-byte buffer is larger than the CK_TOKEN_INFO structure, and it is zeroed
+              // so unwritten bytes read as zero.
+              IntPtr buffer = Marshal.AllocHGlobal(1024);
+              try
+              {
+                for (int index = 0; index < 1024 /*0x0400*/; ++index)
+                  Marshal.WriteByte(buffer, index, (byte) 0);
+                if (TokenLibrary.GetTokenInfo(slots[0], buffer) != 0U)
+                  return TokenLibrary.UnavailableToken;
+                // These offsets assume a 4-byte CK_ULONG layout. The 16-byte serial starts at 80
+                // after the 32+32+16 bytes of text fields, flags are at 96, and the four counters
+                // are at 116, 120, 124 and 128.
+                byte[] data = new byte[160 /*0xA0*/];
+                Marshal.Copy(buffer, data, 0, 160 /*0xA0*/);
+                string serial = Encoding.ASCII.GetString(data, 80 /*0x50*/, 16 /*0x10*/).Trim();
+                uint flags = BitConverter.ToUInt32(data, 96 /*0x60*/);
+                uint currentLevel = BitConverter.ToUInt32(data, 116);
+                uint minimumLevel = BitConverter.ToUInt32(data, 120);
+                uint totalMemory = BitConverter.ToUInt32(data, 124);
+                uint freeMemory = BitConverter.ToUInt32(data, 128 /*0x80*/);
+                // This rejects nonsense memory figures so the subtraction below cannot wrap
+                // around. For example, total 32000 and free 20000 give 12000 used.
+                if (totalMemory == 0U || freeMemory > totalMemory)
+                  return TokenLibrary.UnavailableToken;
+                return new TokenLibrary.TokenInfo(true, serial, totalMemory - freeMemory, flags, minimumLevel, currentLevel);
+              }
+              finally
+              {
+                Marshal.FreeHGlobal(buffer);
+              }
+            default:
+              return TokenLibrary.UnavailableToken;
+          }
+        }
+        catch
+        {
+          return TokenLibrary.UnavailableToken;
+        }
+        finally
+        {
+          // Finalize runs only after initialization succeeded, including on every early return.
+          // Its errors are swallowed so they cannot replace the result.
+          if (initialized)
+          {
+            try
+            {
+              TokenLibrary.FinalizeLibrary(IntPtr.Zero);
+            }
+            catch
+            {
+            }
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Returns Stale when the second reading has used more than 500 units more than the first. For
+    /// example, 5000 then 5600 is Stale, while 5000 then 5400 is Current. A null or unavailable
+    /// token on either side gives Invalid.
+    /// </summary>
+    public static TokenLibrary.TokenStatus CompareTokens(TokenLibrary.TokenInfo first, TokenLibrary.TokenInfo second)
+    {
+      if (first == (TokenLibrary.TokenInfo) null || second == (TokenLibrary.TokenInfo) null || !first.IsAvailable() || !second.IsAvailable())
+        return TokenLibrary.TokenStatus.Invalid;
+      return second.UsedMemory() > first.UsedMemory() + 500U ? TokenLibrary.TokenStatus.Stale : TokenLibrary.TokenStatus.Current;
+    }
+
+    /// <summary>
+    /// Requires an available token with at least ValidityThreshold used. For example, 4499 fails
+    /// and 4500 passes.
+    /// </summary>
+    public static bool IsTokenValid(TokenLibrary.TokenInfo token) => token != (TokenLibrary.TokenInfo) null && token.IsAvailable() && token.UsedMemory() >= TokenLibrary.ValidityThreshold;
+
+    /// <summary>
+    /// This is a record-like value type. Equality covers all six fields plus EqualityType, so
+    /// instances whose EqualityType differs are never equal.
+    /// </summary>
+    public class TokenInfo : IEquatable<TokenLibrary.TokenInfo>
+    {
+      private bool isAvailable;
+      private string serialNumber;
+      private uint usedMemory;
+      private uint flags;
+      private uint minimumLevel;
+      private uint currentLevel;
+
+      public TokenInfo(bool isAvailable, string serialNumber, uint usedMemory, uint flags, uint minimumLevel = 0, uint currentLevel = 0)
+      {
+        this.isAvailable = isAvailable;
+        this.serialNumber = serialNumber;
+        this.usedMemory = usedMemory;
+        this.flags = flags;
+        this.minimumLevel = minimumLevel;
+        this.currentLevel = currentLevel;
+      }
+
+      protected virtual System.Type EqualityType => typeof (TokenLibrary.TokenInfo);
+
+      public bool IsAvailable() => this.isAvailable;
+
+      public void SetIsAvailable(bool value) => this.isAvailable = value;
+
+      public string SerialNumber() => this.serialNumber;
+
+      public void SetSerialNumber(string value) => this.serialNumber = value;
+
+      public uint UsedMemory() => this.usedMemory;
+
+      public void SetUsedMemory(uint value) => this.usedMemory = value;
+
+      public uint Flags() => this.flags;
+
+      public void SetFlags(uint value) => this.flags = value;
+
+      public uint MinimumLevel() => this.minimumLevel;
+
+      public void SetMinimumLevel(uint value) => this.minimumLevel = value;
+
+      public uint CurrentLevel() => this.currentLevel;
+
+      public void SetCurrentLevel(uint value) => this.currentLevel = value;
+
+      public bool HasFlagBit18() => ((int) this.Flags() & 262144 /*0x040000*/) != 0;
+
+      public bool HasFlagBit17() => ((int) this.Flags() & 131072 /*0x020000*/) != 0;
+
+      public bool HasFlagBit16() => ((int) this.Flags() & 65536 /*0x010000*/) != 0;
+
+      /// <summary>
+      /// The current level must lie between the minimum and 64, inclusive. A minimum of 0 always
+      /// fails.
+      /// </summary>
+      public bool IsLevelValid() => this.MinimumLevel() > 0U && this.CurrentLevel() >= this.MinimumLevel() && this.CurrentLevel() <= 64U;
+
+      public override string ToString()
+      {
+        StringBuilder builder = new StringBuilder();
+        builder.Append(StringTable.GetText564());
+        builder.Append(StringTable.GetText444());
+        if (this.AppendFields(builder))
+          builder.Append(' ');
+        builder.Append('}');
+        return builder.ToString();
+      }
+
+      protected virtual bool AppendFields(StringBuilder builder)
+      {
+        RuntimeHelpers.EnsureSufficientExecutionStack();
+        builder.Append(StringTable.GetText565());
+        builder.Append(this.IsAvailable().ToString());
+        builder.Append(StringTable.GetText566());
+        builder.Append(this.SerialNumber());
+        builder.Append(StringTable.GetText567());
+        builder.Append(this.UsedMemory().ToString());
+        builder.Append(StringTable.GetText568());
+        builder.Append(this.Flags().ToString());
+        builder.Append(StringTable.GetText569());
+        builder.Append(this.MinimumLevel().ToString());
+        builder.Append(StringTable.GetText570());
+        builder.Append(this.CurrentLevel().ToString());
+        builder.Append(StringTable.GetText571());
+        builder.Append(this.HasFlagBit18().ToString());
+        builder.Append(StringTable.GetText572());
+        builder.Append(this.HasFlagBit17().ToString());
+        builder.Append(StringTable.GetText573());
+        builder.Append(this.HasFlagBit16().ToString());
+        builder.Append(StringTable.GetText574());
+        builder.Append(this.IsLevelValid().ToString());
+        return true;
+      }
+
+      public static bool operator !=(TokenLibrary.TokenInfo left, TokenLibrary.TokenInfo right) => !(left == right);
+
+      public static bool operator ==(TokenLibrary.TokenInfo left, TokenLibrary.TokenInfo right)
+      {
+        return (object) left == (object) right || (object) left != null && left.Equals(right);
+      }
+
+      public override int GetHashCode()
+      {
+        // The hash mixes the same fields that Equals compares, so equal instances hash alike.
+        return (((((EqualityComparer<System.Type>.Default.GetHashCode(this.EqualityType) * -1521134295 + EqualityComparer<bool>.Default.GetHashCode(this.isAvailable)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.serialNumber)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.usedMemory)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.flags)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.minimumLevel)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.currentLevel);
+      }
+
+      public override bool Equals(object obj)
+      {
+        return this.Equals(obj as TokenLibrary.TokenInfo);
+      }
+
+      public virtual bool Equals(TokenLibrary.TokenInfo other)
+      {
+        return (object) this == (object) other || (object) other != null && this.EqualityType == other.EqualityType && EqualityComparer<bool>.Default.Equals(this.isAvailable, other.isAvailable) && EqualityComparer<string>.Default.Equals(this.serialNumber, other.serialNumber) && EqualityComparer<uint>.Default.Equals(this.usedMemory, other.usedMemory) && EqualityComparer<uint>.Default.Equals(this.flags, other.flags) && EqualityComparer<uint>.Default.Equals(this.minimumLevel, other.minimumLevel) && EqualityComparer<uint>.Default.Equals(this.currentLevel, other.currentLevel);
+      }
+
+      public virtual TokenLibrary.TokenInfo Clone() => new TokenLibrary.TokenInfo(this);
+
+      protected TokenInfo(TokenLibrary.TokenInfo original)
+      {
+        this.isAvailable = original.isAvailable;
+        this.serialNumber = original.serialNumber;
+        this.usedMemory = original.usedMemory;
+        this.flags = original.flags;
+        this.minimumLevel = original.minimumLevel;
+        this.currentLevel = original.currentLevel;
+      }
+
+      public void Deconstruct(out bool isAvailable, out string serialNumber, out uint usedMemory, out uint flags, out uint minimumLevel, out uint currentLevel)
+      {
+        isAvailable = this.IsAvailable();
+        serialNumber = this.SerialNumber();
+        usedMemory = this.UsedMemory();
+        flags = this.Flags();
+        minimumLevel = this.MinimumLevel();
+        currentLevel = this.CurrentLevel();
+      }
+    }
+
+    private sealed class LibraryResolver
+    {
+      public string LibraryFile;
+
+      internal nint ResolveLibrary(string libraryName, Assembly assembly, DllImportSearchPath? searchPath)
+      {
+        // Only the "akisp11" name is redirected. Returning zero hands any other import back to the
+        // default search.
+        if (!(libraryName == StringTable.GetText575()))
+          return IntPtr.Zero;
+        return NativeLibrary.Load(this.LibraryFile);
+      }
+    }
+
+    public enum TokenStatus
+    {
+      Stale = 0,
+      Current = 1,
+      Unknown = 2,
+      Invalid = 3,
+    }
+  }
+}
