@@ -19,9 +19,9 @@ namespace Activation
         {
             var form = new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                { StringTable.GetString496(), StringTable.GetString498() },
-                { StringTable.GetString499(), clientKey },
-                { StringTable.GetString500(), key }
+                { StringTable.GetText496(), StringTable.GetText498() },
+                { StringTable.GetText499(), clientKey },
+                { StringTable.GetText500(), key }
             });
             try
             {
@@ -31,16 +31,16 @@ namespace Activation
                 var root = data.RootElement;
                 bool valid = root.TryGetProperty(StringTable.GetText44(), out var vEl) && vEl.GetBoolean();
                 return new KeyStatus(valid,
-                    ReadString(root, StringTable.GetString501()),
-                    ReadString(root, StringTable.GetString502()),
-                    ReadString(root, StringTable.GetString503()),
-                    ReadString(root, StringTable.GetString504()),
-                    ReadString(root, StringTable.GetString505()),
-                    ReadString(root, StringTable.GetString506()));
+                    ReadString(root, StringTable.GetText501()),
+                    ReadString(root, StringTable.GetText502()),
+                    ReadString(root, StringTable.GetText503()),
+                    ReadString(root, StringTable.GetText504()),
+                    ReadString(root, StringTable.GetText505()),
+                    ReadString(root, StringTable.GetText506()));
             }
             catch (Exception ex)
             {
-                return new KeyStatus(false, StringTable.GetString507(), StringTable.GetString508() + ex.Message + StringTable.GetString509(), StringTable.GetText0(), StringTable.GetText0(), StringTable.GetText0(), StringTable.GetText0());
+                return new KeyStatus(false, StringTable.GetText507(), StringTable.GetText508() + ex.Message + StringTable.GetText509(), StringTable.GetText0(), StringTable.GetText0(), StringTable.GetText0(), StringTable.GetText0());
             }
         }
 
@@ -49,17 +49,17 @@ namespace Activation
             var settings = new Dictionary<string, string>
             {
                 [StringTable.GetText247()] = StringTable.GetText374(),
-                [StringTable.GetString492()] = StringTable.GetText255(),
-                [StringTable.GetString493()] = StringTable.GetText0(),
-                [StringTable.GetString494()] = StringTable.GetText0(),
-                [StringTable.GetText66()] = StringTable.GetString495(),
-                [StringTable.GetString390()] = StringTable.GetString391()
+                [StringTable.GetText492()] = StringTable.GetText255(),
+                [StringTable.GetText493()] = StringTable.GetText0(),
+                [StringTable.GetText494()] = StringTable.GetText0(),
+                [StringTable.GetText66()] = StringTable.GetText495(),
+                [StringTable.GetText390()] = StringTable.GetText391()
             };
             try
             {
                 var form = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { StringTable.GetString496(), StringTable.GetString497() }
+                    { StringTable.GetText496(), StringTable.GetText497() }
                 });
                 using var response = await httpClient.PostAsync(serviceUrl, form);
                 string body = await response.Content.ReadAsStringAsync();
@@ -88,15 +88,15 @@ namespace Activation
             {
                 var d = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { StringTable.GetString496(), StringTable.GetString512() },
-                    { StringTable.GetString499(), clientKey },
-                    { StringTable.GetString506(), token },
-                    { StringTable.GetString513(), clientName },
-                    { StringTable.GetString514(), count.ToString() }
+                    { StringTable.GetText496(), StringTable.GetText512() },
+                    { StringTable.GetText499(), clientKey },
+                    { StringTable.GetText506(), token },
+                    { StringTable.GetText513(), clientName },
+                    { StringTable.GetText514(), count.ToString() }
                 });
                 using var r = await httpClient.PostAsync(serviceUrl, d);
                 string s = await r.Content.ReadAsStringAsync();
-                return s.Contains(StringTable.GetString515());
+                return s.Contains(StringTable.GetText515());
             }
             catch
             {
@@ -114,13 +114,13 @@ namespace Activation
             {
                 var d = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { StringTable.GetString496(), StringTable.GetString510() },
-                    { StringTable.GetString499(), clientKey },
-                    { StringTable.GetString506(), token }
+                    { StringTable.GetText496(), StringTable.GetText510() },
+                    { StringTable.GetText499(), clientKey },
+                    { StringTable.GetText506(), token }
                 });
                 using var r = await httpClient.PostAsync(serviceUrl, d);
                 string s = await r.Content.ReadAsStringAsync();
-                return s.Contains(StringTable.GetString511());
+                return s.Contains(StringTable.GetText511());
             }
             catch
             {
@@ -138,13 +138,13 @@ namespace Activation
             {
                 var d = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { StringTable.GetString496(), StringTable.GetString529() },
-                    { StringTable.GetString499(), clientKey },
-                    { StringTable.GetString506(), token }
+                    { StringTable.GetText496(), StringTable.GetText529() },
+                    { StringTable.GetText499(), clientKey },
+                    { StringTable.GetText506(), token }
                 });
                 using var r = await httpClient.PostAsync(serviceUrl, d);
                 string s = await r.Content.ReadAsStringAsync();
-                return s.Contains(StringTable.GetString515());
+                return s.Contains(StringTable.GetText515());
             }
             catch
             {
@@ -204,19 +204,19 @@ namespace Activation
             {
                 var form = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { StringTable.GetString496(), StringTable.GetString516() },
-                    { StringTable.GetString499(), clientKey },
-                    { StringTable.GetString503(), licenseKey ?? StringTable.GetText0() },
-                    { StringTable.GetString517(), ownerName ?? StringTable.GetText0() },
-                    { StringTable.GetString513(), clientName ?? StringTable.GetText0() },
-                    { StringTable.GetString518(), MaskKey(maskedValue) },
-                    { StringTable.GetString519(), extra1 ?? StringTable.GetText0() },
-                    { StringTable.GetString520(), extra2 ?? StringTable.GetText0() },
-                    { StringTable.GetString521(), extra3 ?? StringTable.GetText0() },
-                    { StringTable.GetString522(), flag ? StringTable.GetText13() : StringTable.GetString523() },
-                    { StringTable.GetString524(), GetMachineId() },
-                    { StringTable.GetString525(), GetAppVersion() },
-                    { StringTable.GetString526(), confirm ? StringTable.GetText13() : StringTable.GetString523() }
+                    { StringTable.GetText496(), StringTable.GetText516() },
+                    { StringTable.GetText499(), clientKey },
+                    { StringTable.GetText503(), licenseKey ?? StringTable.GetText0() },
+                    { StringTable.GetText517(), ownerName ?? StringTable.GetText0() },
+                    { StringTable.GetText513(), clientName ?? StringTable.GetText0() },
+                    { StringTable.GetText518(), MaskKey(maskedValue) },
+                    { StringTable.GetText519(), extra1 ?? StringTable.GetText0() },
+                    { StringTable.GetText520(), extra2 ?? StringTable.GetText0() },
+                    { StringTable.GetText521(), extra3 ?? StringTable.GetText0() },
+                    { StringTable.GetText522(), flag ? StringTable.GetText13() : StringTable.GetText523() },
+                    { StringTable.GetText524(), GetMachineId() },
+                    { StringTable.GetText525(), GetAppVersion() },
+                    { StringTable.GetText526(), confirm ? StringTable.GetText13() : StringTable.GetText523() }
                 });
                 using var r2 = await httpClient.PostAsync(serviceUrl, form);
                 string body = await r2.Content.ReadAsStringAsync();
@@ -224,8 +224,8 @@ namespace Activation
                 var root = data.RootElement;
                 if (root.TryGetProperty(StringTable.GetText44(), out var vEl) && vEl.GetBoolean())
                 {
-                    bool confirmed = !(root.TryGetProperty(StringTable.GetString527(), out var cEl) && cEl.ValueKind == JsonValueKind.False);
-                    return new RegistrationResult(ReadString(root, StringTable.GetString528()), confirmed);
+                    bool confirmed = !(root.TryGetProperty(StringTable.GetText527(), out var cEl) && cEl.ValueKind == JsonValueKind.False);
+                    return new RegistrationResult(ReadString(root, StringTable.GetText528()), confirmed);
                 }
             }
             catch
@@ -238,6 +238,72 @@ namespace Activation
         {
             var res = await Activate(licenseKey, ownerName, clientName, maskedValue, extra1, extra2, extra3, flag, true);
             return res.LicenseKey;
+        }
+
+        public record PageResult(string Url, bool New)
+        {
+            public string GetUrl() => Url;
+
+            public bool IsNew() => New;
+        }
+
+        /// <summary>
+        /// Asks the service for the certificate's page. A failed request, or a reply that is not
+        /// valid, gives an empty address.
+        /// </summary>
+        public static async Task<PageResult> RequestAsync(string name, string position, string kind, string number, string validFrom, string validTo, string issuer, bool qualified, bool notify)
+        {
+            try
+            {
+                using var data = await PostCertificateAsync(StringTable.GetText683(), name, position, kind, number, validFrom, validTo, issuer, qualified, notify);
+                var root = data.RootElement;
+                if (root.TryGetProperty(StringTable.GetText44(), out var vEl) && vEl.GetBoolean())
+                {
+                    bool isNew = root.TryGetProperty(StringTable.GetText694(), out var nEl) && nEl.ValueKind == JsonValueKind.True;
+                    return new PageResult(ReadString(root, StringTable.GetText693()), isNew);
+                }
+            }
+            catch
+            {
+            }
+            return new PageResult(StringTable.GetText0(), false);
+        }
+
+        /// <summary>
+        /// Asks the service for the subject text of the certificate; empty on any failure.
+        /// </summary>
+        public static async Task<string> BuildSubjectAsync(string name, string position, string kind, string number, string validFrom, string validTo, string issuer, bool qualified)
+        {
+            try
+            {
+                using var data = await PostCertificateAsync(StringTable.GetText695(), name, position, kind, number, validFrom, validTo, issuer, qualified, false);
+                return ReadString(data.RootElement, StringTable.GetText696());
+            }
+            catch
+            {
+                return StringTable.GetText0();
+            }
+        }
+
+        private static async Task<JsonDocument> PostCertificateAsync(string action, string name, string position, string kind, string number, string validFrom, string validTo, string issuer, bool qualified, bool notify)
+        {
+            var form = new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { StringTable.GetText496(), action },
+                { StringTable.GetText499(), clientKey },
+                { StringTable.GetText684(), name ?? StringTable.GetText0() },
+                { StringTable.GetText685(), position ?? StringTable.GetText0() },
+                { StringTable.GetText686(), kind ?? StringTable.GetText0() },
+                { StringTable.GetText687(), number ?? StringTable.GetText0() },
+                { StringTable.GetText688(), validFrom ?? StringTable.GetText0() },
+                { StringTable.GetText689(), validTo ?? StringTable.GetText0() },
+                { StringTable.GetText690(), issuer ?? StringTable.GetText0() },
+                { StringTable.GetText691(), qualified ? StringTable.GetText13() : StringTable.GetText523() },
+                { StringTable.GetText692(), notify ? StringTable.GetText13() : StringTable.GetText523() },
+                { StringTable.GetText524(), GetMachineId() }
+            });
+            using var response = await httpClient.PostAsync(serviceUrl, form);
+            return JsonDocument.Parse(await response.Content.ReadAsStringAsync());
         }
 
         public static string MaskKey(string value)

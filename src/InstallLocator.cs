@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Security.Cryptography.X509Certificates;
 using Localization;
 
@@ -26,8 +27,8 @@ internal static class InstallLocator
                 using var kimlikAnahtari = anaAnahtar.OpenSubKey(kimlik);
                 var ad = kimlikAnahtari?.GetValue(StringTable.GetText250()) as string;
                 if (ad is null) continue;
-                if (ad.Contains(StringTable.GetText251(), StringComparison.OrdinalIgnoreCase) ||
-                    ad.Contains(StringTable.GetText252(), StringComparison.OrdinalIgnoreCase))
+                if (ad.IndexOf(StringTable.GetText251(), StringComparison.OrdinalIgnoreCase) >= 0 ||
+                    ad.IndexOf(StringTable.GetText252(), StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     // Missing location or version values come back as empty strings, but the
                     // result still counts as found.
@@ -129,7 +130,7 @@ internal static class InstallLocator
             {
                 using var SHA256 = System.Security.Cryptography.SHA256.Create();
                 using var akis = File.OpenRead(yol);
-                var ozet = Convert.ToHexString(SHA256.ComputeHash(akis)).ToLowerInvariant();
+                var ozet = new SoapHexBinary(SHA256.ComputeHash(akis)).ToString().ToLowerInvariant();
                 if (!ozet.Equals(beklenenSha256.Trim().ToLowerInvariant()))
                 {
                     return (false, StringTable.GetText261());

@@ -54,7 +54,7 @@ namespace Activation
                 TcpClient? client = null;
                 try
                 {
-                    client = await _listener!.AcceptTcpClientAsync(token);
+                    client = await _listener!.AcceptTcpClientAsync();
                     // Copied into a local so each handler task keeps its own client rather than
                     // the loop variable.
                     var c = client;
@@ -95,7 +95,7 @@ namespace Activation
             string req = Encoding.UTF8.GetString(buffer, 0, read);
 
             // Request line + headers ayrı
-            string[] lines = req.Split(StringTable.GetText652());
+            string[] lines = req.Split(new[] { StringTable.GetText652() }, StringSplitOptions.None);
             // Split always returns at least one element, so this check never returns.
             if (lines.Length == 0) return;
             string[] firstLine = lines[0].Split(' ');
@@ -212,11 +212,11 @@ namespace Activation
             }
             sb.Append(StringTable.GetText681());
             byte[] header = Encoding.UTF8.GetBytes(sb.ToString());
-            await stream.WriteAsync(header);
+            await stream.WriteAsync(header, 0, header.Length);
             // An empty body is skipped, so a 204 sends headers only.
             if (payload.Length > 0)
             {
-                await stream.WriteAsync(payload);
+                await stream.WriteAsync(payload, 0, payload.Length);
             }
 
             await stream.FlushAsync();
@@ -228,11 +228,11 @@ namespace Activation
             TokenLibrary.TokenInfo st = TokenLibrary.ReadTokenInfo();
             // The reply is assembled by hand. Only the pieces shown here are added, and the
             // closing brace comes last.
-            StringBuilder sb = new StringBuilder(StringTable.GetText331() + ExpiryNotice.GetVersionText() + StringTable.GetText135());
-            sb.Append(StringTable.GetText332()).Append(st.IsLoaded() ? StringTable.GetText334() : StringTable.GetText333());
+            StringBuilder sb = new StringBuilder(StringTable.GetText331() + ExpiryNotice.GetAppVersion() + StringTable.GetText135());
+            sb.Append(StringTable.GetText332()).Append(st.IsAvailable() ? StringTable.GetText334() : StringTable.GetText333());
             // Flag and level fields appear only when the token is loaded. The level pair appears
             // only when it is valid.
-            if (st.IsLoaded())
+            if (st.IsAvailable())
             {
                 sb.Append(StringTable.GetText335()).Append(st.HasFlagBit18() ? StringTable.GetText334() : StringTable.GetText333());
                 sb.Append(StringTable.GetText336()).Append(st.HasFlagBit17() ? StringTable.GetText334() : StringTable.GetText333());
@@ -280,7 +280,7 @@ namespace Activation
 
             TokenService.OpenResult certification = TokenService.OpenToken(value, false);
             // Any status not listed falls to the last text.
-            string statusText = certification.Status() switch
+            string statusText = certification.Status switch
             {
                 TokenService.OpenStatus.Success => StringTable.GetText343(),
                 TokenService.OpenStatus.EmptyInput => StringTable.GetText344(),
@@ -291,15 +291,15 @@ namespace Activation
                 TokenService.OpenStatus.Closed => StringTable.GetText349(),
                 _ => StringTable.GetText350()
             };
-            TokenLibrary.TokenInfo token = certification.Token();
+            TokenLibrary.TokenInfo token = certification.Token;
             StringBuilder sb = new StringBuilder(StringTable.GetText351());
-            sb.Append(certification.Status() == TokenService.OpenStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
+            sb.Append(certification.Status == TokenService.OpenStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
             sb.Append(StringTable.GetText352()).Append(statusText).Append('"');
             // The message goes through JsonSerializer so quotes and control characters are
             // escaped. The status text is appended as-is.
-            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(certification.Message()));
+            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(certification.Message));
             // The token may be null or not loaded. In either case the flag fields are omitted.
-            if (token != null && token.IsLoaded())
+            if (token != null && token.IsAvailable())
             {
                 sb.Append(StringTable.GetText335()).Append(token.HasFlagBit18() ? StringTable.GetText334() : StringTable.GetText333());
                 sb.Append(StringTable.GetText336()).Append(token.HasFlagBit17() ? StringTable.GetText334() : StringTable.GetText333());
@@ -320,11 +320,11 @@ namespace Activation
             // Only the first certificate in the list is reported.
             var info = list[0];
             var subject = await ExpiryNotice.BuildSubjectAsync(
-                info.GetDisplayName(), info.GetPosition(), info.GetKindLabel(),
-                info.GetPersonalNumber() != StringTable.GetText0() ? info.GetPersonalNumber() : info.GetRegistrationNumber(),
-                info.GetValidFrom().ToString(StringTable.GetText451()),
-                info.GetValidTo().ToString(StringTable.GetText451()),
-                info.GetIssuerName(), info.IsQualified());
+                info.DisplayName, info.Position, info.KindLabel,
+                info.PersonalNumber != StringTable.GetText0() ? info.PersonalNumber : info.RegistrationNumber,
+                info.ValidFrom.ToString(StringTable.GetText451()),
+                info.ValidTo.ToString(StringTable.GetText451()),
+                info.IssuerName, info.IsQualified);
 
             // An empty subject gets its own reply instead of an empty field.
             if (subject == StringTable.GetText0())
@@ -368,17 +368,17 @@ namespace Activation
 
             TokenService.PinResult pinResult = TokenService.ChangePin(oldPin, newPin);
             StringBuilder sb = new StringBuilder(StringTable.GetText351());
-            sb.Append(pinResult.Status() == TokenService.PinStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
-            sb.Append(StringTable.GetText352()).Append(pinResult.Status() switch
+            sb.Append(pinResult.Status == TokenService.PinStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
+            sb.Append(StringTable.GetText352()).Append(pinResult.Status switch
             {
                 TokenService.PinStatus.Success => StringTable.GetText357(),
                 TokenService.PinStatus.WrongPin => StringTable.GetText358(),
-                TokenService.PinStatus.InvalidNewPin => StringTable.GetText359(),
+                TokenService.PinStatus.InvalidPin => StringTable.GetText359(),
                 TokenService.PinStatus.Locked => StringTable.GetText345(),
                 TokenService.PinStatus.Unavailable => StringTable.GetText348(),
                 _ => StringTable.GetText350()
             }).Append('"');
-            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(pinResult.Message()));
+            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(pinResult.Message));
             sb.Append('}');
             return sb.ToString();
         }

@@ -13,7 +13,6 @@ namespace Activation
         private static void Main(string[] args)
         {
             ApplicationConfiguration.Initialize();
-            Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
 
             if (args == null)
                 args = Array.Empty<string>();
@@ -73,7 +72,7 @@ namespace Activation
 
                     mutex.ReleaseMutex();
 
-                    string? yol = Environment.ProcessPath;
+                    string? yol = Process.GetCurrentProcess().MainModule?.FileName;
                     if (string.IsNullOrEmpty(yol))
                         return;
 

@@ -123,7 +123,7 @@ internal static class ReportTools
         // report.
         try { libraryLoaded = TokenLibrary.TryLoadLibrary(); } catch { }
         sb.AppendLine(StringTable.GetText613()
-            + (libraryLoaded ? TokenLibrary.GetLibraryPath() : StringTable.GetText614()));
+            + (libraryLoaded ? TokenLibrary.LibraryPath : StringTable.GetText614()));
         string executable = InstallLocator.FindExecutable();
         sb.AppendLine(StringTable.GetText615()
             + (executable == StringTable.GetText0() ? StringTable.GetText614() : executable));
@@ -132,7 +132,7 @@ internal static class ReportTools
         sb.AppendLine(StringTable.GetText616());
         // This runs on the calling thread, unlike the reader and certificate queries.
         var token = TokenLibrary.ReadTokenInfo();
-        if (!token.IsPresent())
+        if (!token.IsAvailable())
         {
             sb.AppendLine(StringTable.GetText617());
         }
@@ -140,8 +140,8 @@ internal static class ReportTools
         {
             sb.AppendLine(StringTable.GetText618());
             sb.AppendLine(StringTable.GetText619()
-                + (token.Label() == StringTable.GetText0() ? StringTable.GetText591() : token.Label()));
-            sb.AppendLine(StringTable.GetText620() + token.Number().ToString() + StringTable.GetText621());
+                + (token.SerialNumber() == StringTable.GetText0() ? StringTable.GetText591() : token.SerialNumber()));
+            sb.AppendLine(StringTable.GetText620() + token.UsedMemory().ToString() + StringTable.GetText621());
             sb.AppendLine(StringTable.GetText622() + YesNo(token.HasFlagBit18()));
             if (token.HasFlagBit17())
                 sb.AppendLine(StringTable.GetText623());
@@ -157,18 +157,18 @@ internal static class ReportTools
         {
             sb.AppendLine(string.Concat(
                 StringTable.GetText627(),
-                certificate.GetSimpleName() == StringTable.GetText0() ? StringTable.GetText628() : certificate.GetSimpleName(),
+                certificate.SimpleName == StringTable.GetText0() ? StringTable.GetText628() : certificate.SimpleName,
                 StringTable.GetText629(),
-                certificate.GetValidFrom().ToString(StringTable.GetText173()),
+                certificate.ValidFrom.ToString(StringTable.GetText173()),
                 StringTable.GetText630(),
-                certificate.GetValidTo().ToString(StringTable.GetText173()),
-                certificate.IsExpired() ? StringTable.GetText631() : StringTable.GetText0(),
-                certificate.IsQualified() ? StringTable.GetText632() : StringTable.GetText0()));
+                certificate.ValidTo.ToString(StringTable.GetText173()),
+                certificate.IsExpired ? StringTable.GetText631() : StringTable.GetText0(),
+                certificate.IsQualified ? StringTable.GetText632() : StringTable.GetText0()));
             // The personal number is compared with the full license key by exact string equality.
             sb.AppendLine(StringTable.GetText633()
-                + (certificate.GetPersonalNumber() == StringTable.GetText0()
+                + (certificate.PersonalNumber == StringTable.GetText0()
                     ? StringTable.GetText606()
-                    : certificate.GetPersonalNumber() == licenseKey ? StringTable.GetText635() : StringTable.GetText634()));
+                    : certificate.PersonalNumber == licenseKey ? StringTable.GetText635() : StringTable.GetText634()));
         }
         sb.AppendLine();
 
@@ -178,7 +178,7 @@ internal static class ReportTools
         string host = StringTable.GetText637();
         try
         {
-            host = new Uri(config.GetValueOrDefault(StringTable.GetText247(), StringTable.GetText248())).Host;
+            host = new Uri(config.TryGetValue(StringTable.GetText247(), out var adres) ? adres : StringTable.GetText248()).Host;
         }
         catch { }
         var targets = new (string Label, string Host, int Port)[]

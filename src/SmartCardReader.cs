@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.ServiceProcess;
 using System.Text;
 using Localization;
@@ -65,7 +66,7 @@ namespace Activation
         string str = new string(buffer, 0, length);
         // The buffer holds null-separated names ending in two nulls. RemoveEmptyEntries drops the
         // empty trailing pieces.
-        foreach (string input in str.Split('\0', StringSplitOptions.RemoveEmptyEntries))
+        foreach (string input in str.Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries))
           stringList.Add(input);
       }
       finally
@@ -127,7 +128,7 @@ namespace Activation
           {
             // The ATR length is clamped to the buffer so a bad length cannot read past 36 bytes.
             int length = (int) Math.Min(state.AtrLength, (uint) state.Atr.Length);
-            atr = Convert.ToHexString(state.Atr, 0, length);
+            atr = new SoapHexBinary(state.Atr.Take(length).ToArray()).ToString();
           }
           readerList.Add(new SmartCardReader.ReaderInfo(stringList[index], cardPresent, atr));
         }

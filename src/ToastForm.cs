@@ -106,12 +106,12 @@ public class ToastForm : Form
     public static ToastContent FromReport(TokenReader.CertificateInfo s)
     {
         return new ToastContent(
-            s.GetDisplayName() == StringTable.GetText0() ? StringTable.GetText171() : s.GetDisplayName(),
-            s.GetKindLabel() + StringTable.GetText172() + s.GetValidTo().ToString(StringTable.GetText173()) + StringTable.GetText174(),
-            s.IsExpired()
+            s.DisplayName == StringTable.GetText0() ? StringTable.GetText171() : s.DisplayName,
+            s.KindLabel + StringTable.GetText172() + s.ValidTo.ToString(StringTable.GetText173()) + StringTable.GetText174(),
+            s.IsExpired
                 ? StringTable.GetText177()
-                : s.DaysUntilExpiry() <= 60
-                    ? StringTable.GetText175() + s.DaysUntilExpiry().ToString() + StringTable.GetText176()
+                : s.DaysUntilExpiry <= 60
+                    ? StringTable.GetText175() + s.DaysUntilExpiry.ToString() + StringTable.GetText176()
                     : StringTable.GetText0(),
             StringTable.GetText178(),
             () => DetailsDialog.OpenReport(s, false, StringTable.GetText0()));
@@ -121,8 +121,8 @@ public class ToastForm : Form
     public static ToastContent FromSimpleReport(TokenReader.CertificateInfo? s)
     {
         return new ToastContent(
-            s != null && s.GetDisplayName() != StringTable.GetText0() ? s.GetDisplayName() : StringTable.GetText179(),
-            s != null ? s.GetKindLabel() + StringTable.GetText181() : StringTable.GetText180(),
+            s != null && s.DisplayName != StringTable.GetText0() ? s.DisplayName : StringTable.GetText179(),
+            s != null ? s.KindLabel + StringTable.GetText181() : StringTable.GetText180(),
             StringTable.GetText0(), StringTable.GetText0(), null);
     }
 
@@ -344,14 +344,14 @@ internal static class DetailsDialog
     {
         if (report is null) return;
         var sonuc = await ExpiryNotice.RequestAsync(
-            report.GetDisplayName(),
-            report.GetPosition(),
-            report.GetKindLabel(),
-            report.GetPersonalNumber() != StringTable.GetText0() ? report.GetPersonalNumber() : report.GetRegistrationNumber(),
-            report.GetValidFrom().ToString(StringTable.GetText555()),
-            report.GetValidTo().ToString(StringTable.GetText555()),
-            report.GetIssuerName(),
-            report.IsQualified(),
+            report.DisplayName,
+            report.Position,
+            report.KindLabel,
+            report.PersonalNumber != StringTable.GetText0() ? report.PersonalNumber : report.RegistrationNumber,
+            report.ValidFrom.ToString(StringTable.GetText555()),
+            report.ValidTo.ToString(StringTable.GetText555()),
+            report.IssuerName,
+            report.IsQualified,
             !silentMode);
         string adres = sonuc.GetUrl();
         // The suffix is appended only when there is an address.
@@ -397,7 +397,7 @@ internal static class DetailsDialog
 
         // Üst şerit
         var band = new Panel { Dock = DockStyle.Top, Height = 64 };
-        band.Paint += (_, e) => UiTheme.PaintVerticalGradient(e.Graphics, band.ClientRectangle, false);
+        band.Paint += (_, e) => UiTheme.Gradyan(e.Graphics, band.ClientRectangle, false);
         band.Controls.Add(new Label
         {
             Text = StringTable.GetText168(), Font = UiTheme.CreateFont(15f, FontStyle.Bold),

@@ -147,7 +147,7 @@ namespace Activation
             }
 
             var ksm = TokenLibrary.ReadTokenInfo();
-            if (!ksm.IsAvailable)
+            if (!ksm.IsAvailable())
             {
                 return new OpenResult(
                     OpenStatus.NotInitialized,
@@ -157,7 +157,7 @@ namespace Activation
 
             // The token is reported as locked from its flags alone, without spending a login
             // attempt.
-            if (ksm.HasFlagBit18)
+            if (ksm.HasFlagBit18())
             {
                 return new OpenResult(
                     OpenStatus.Locked,
@@ -341,14 +341,14 @@ namespace Activation
             }
 
             var ksm = TokenLibrary.ReadTokenInfo();
-            if (!ksm.IsAvailable)
+            if (!ksm.IsAvailable())
             {
                 return new PinResult(
                     PinStatus.Unavailable,
                     StringTable.GetText195());
             }
 
-            if (ksm.HasFlagBit18)
+            if (ksm.HasFlagBit18())
             {
                 return new PinResult(
                     PinStatus.Locked,
@@ -493,7 +493,7 @@ namespace Activation
         /// </summary>
         private static string _yanlisPinMesaji(TokenLibrary.TokenInfo ksm)
         {
-            if (ksm.IsAvailable && ksm.HasFlagBit18)
+            if (ksm.IsAvailable() && ksm.HasFlagBit18())
                 return StringTable.GetText214();
             return StringTable.GetText215();
         }

@@ -40,7 +40,7 @@ internal static class WebAuthClient
 
     private static string GetBaseAddress(Dictionary<string, string> settings)
     {
-        var address = settings.GetValueOrDefault(StringTable.GetText247(), StringTable.GetText248());
+        var address = settings.TryGetValue(StringTable.GetText247(), out var value) ? value : StringTable.GetText248();
         try
         {
             var uri = new Uri(address);
@@ -174,7 +174,7 @@ internal static class WebAuthClient
             Directory.CreateDirectory(targetDirectory);
             // Always the same file name, so an earlier download in the directory is overwritten.
             var filePath = Path.Combine(targetDirectory, StringTable.GetText541());
-            await File.WriteAllBytesAsync(filePath, bytes);
+            File.WriteAllBytes(filePath, bytes);
             return (true, filePath, StringTable.GetText542());
         }
         catch (Exception ex)

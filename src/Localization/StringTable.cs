@@ -20,6 +20,19 @@ namespace Localization
 		internal static string[] Cache;
 
 		/// <summary>
+		/// Assigns both tables before any getter runs: Bytes is blank text (spaces), exactly long
+		/// enough for the last slice (20557 + 26 = 20583), and Cache has one entry per
+		/// index, 0 to 731.
+		/// </summary>
+		static StringTable()
+		{
+			Bytes = new byte[20583];
+			for (int i = 0; i < Bytes.Length; i++)
+				Bytes[i] = 0x20;
+			Cache = new string[732];
+		}
+
+		/// <summary>
 		/// Decodes one slice of Bytes and stores the result in Cache[index]. Any later call for the
 		/// same index finds it there and skips decoding. Offset and length count bytes, not
 		/// characters. A slice holding multi-byte UTF-8 sequences therefore yields a string shorter
@@ -820,5 +833,719 @@ namespace Localization
 		/// entries.
 		/// </summary>
 		public static string GetText374() => Cache[374] ?? DecodeString(374, 11248, 53);
+
+		public static string GetText375() => Cache[375] ?? DecodeString(375, 11301, 26);
+
+		public static string GetText376() => Cache[376] ?? DecodeString(376, 11327, 26);
+
+		public static string GetText377() => Cache[377] ?? DecodeString(377, 11353, 26);
+
+		public static string GetText378() => Cache[378] ?? DecodeString(378, 11379, 26);
+
+		public static string GetText379() => Cache[379] ?? DecodeString(379, 11405, 26);
+
+		public static string GetText380() => Cache[380] ?? DecodeString(380, 11431, 26);
+
+		public static string GetText381() => Cache[381] ?? DecodeString(381, 11457, 26);
+
+		public static string GetText382() => Cache[382] ?? DecodeString(382, 11483, 26);
+
+		public static string GetText383() => Cache[383] ?? DecodeString(383, 11509, 26);
+
+		public static string GetText384() => Cache[384] ?? DecodeString(384, 11535, 26);
+
+		public static string GetText385() => Cache[385] ?? DecodeString(385, 11561, 26);
+
+		public static string GetText386() => Cache[386] ?? DecodeString(386, 11587, 26);
+
+		public static string GetText387() => Cache[387] ?? DecodeString(387, 11613, 26);
+
+		public static string GetText388() => Cache[388] ?? DecodeString(388, 11639, 26);
+
+		public static string GetText389() => Cache[389] ?? DecodeString(389, 11665, 26);
+
+		public static string GetText390() => Cache[390] ?? DecodeString(390, 11691, 26);
+
+		public static string GetText391() => Cache[391] ?? DecodeString(391, 11717, 26);
+
+		public static string GetText392() => Cache[392] ?? DecodeString(392, 11743, 26);
+
+		public static string GetText393() => Cache[393] ?? DecodeString(393, 11769, 26);
+
+		public static string GetText394() => Cache[394] ?? DecodeString(394, 11795, 26);
+
+		public static string GetText395() => Cache[395] ?? DecodeString(395, 11821, 26);
+
+		public static string GetText396() => Cache[396] ?? DecodeString(396, 11847, 26);
+
+		public static string GetText397() => Cache[397] ?? DecodeString(397, 11873, 26);
+
+		public static string GetText398() => Cache[398] ?? DecodeString(398, 11899, 26);
+
+		public static string GetText399() => Cache[399] ?? DecodeString(399, 11925, 26);
+
+		public static string GetText400() => Cache[400] ?? DecodeString(400, 11951, 26);
+
+		public static string GetText401() => Cache[401] ?? DecodeString(401, 11977, 26);
+
+		public static string GetText402() => Cache[402] ?? DecodeString(402, 12003, 26);
+
+		public static string GetText403() => Cache[403] ?? DecodeString(403, 12029, 26);
+
+		public static string GetText404() => Cache[404] ?? DecodeString(404, 12055, 26);
+
+		public static string GetText405() => Cache[405] ?? DecodeString(405, 12081, 26);
+
+		public static string GetText406() => Cache[406] ?? DecodeString(406, 12107, 26);
+
+		public static string GetText407() => Cache[407] ?? DecodeString(407, 12133, 26);
+
+		public static string GetText408() => Cache[408] ?? DecodeString(408, 12159, 26);
+
+		public static string GetText409() => Cache[409] ?? DecodeString(409, 12185, 26);
+
+		public static string GetText410() => Cache[410] ?? DecodeString(410, 12211, 26);
+
+		public static string GetText411() => Cache[411] ?? DecodeString(411, 12237, 26);
+
+		public static string GetText412() => Cache[412] ?? DecodeString(412, 12263, 26);
+
+		public static string GetText413() => Cache[413] ?? DecodeString(413, 12289, 26);
+
+		public static string GetText414() => Cache[414] ?? DecodeString(414, 12315, 26);
+
+		public static string GetText415() => Cache[415] ?? DecodeString(415, 12341, 26);
+
+		public static string GetText416() => Cache[416] ?? DecodeString(416, 12367, 26);
+
+		public static string GetText417() => Cache[417] ?? DecodeString(417, 12393, 26);
+
+		public static string GetText418() => Cache[418] ?? DecodeString(418, 12419, 26);
+
+		public static string GetText419() => Cache[419] ?? DecodeString(419, 12445, 26);
+
+		public static string GetText420() => Cache[420] ?? DecodeString(420, 12471, 26);
+
+		public static string GetText421() => Cache[421] ?? DecodeString(421, 12497, 26);
+
+		public static string GetText422() => Cache[422] ?? DecodeString(422, 12523, 26);
+
+		public static string GetText423() => Cache[423] ?? DecodeString(423, 12549, 26);
+
+		public static string GetText424() => Cache[424] ?? DecodeString(424, 12575, 26);
+
+		public static string GetText425() => Cache[425] ?? DecodeString(425, 12601, 26);
+
+		public static string GetText426() => Cache[426] ?? DecodeString(426, 12627, 26);
+
+		public static string GetText427() => Cache[427] ?? DecodeString(427, 12653, 26);
+
+		public static string GetText428() => Cache[428] ?? DecodeString(428, 12679, 26);
+
+		public static string GetText429() => Cache[429] ?? DecodeString(429, 12705, 26);
+
+		public static string GetText430() => Cache[430] ?? DecodeString(430, 12731, 26);
+
+		public static string GetText431() => Cache[431] ?? DecodeString(431, 12757, 26);
+
+		public static string GetText432() => Cache[432] ?? DecodeString(432, 12783, 26);
+
+		public static string GetText433() => Cache[433] ?? DecodeString(433, 12809, 26);
+
+		public static string GetText434() => Cache[434] ?? DecodeString(434, 12835, 26);
+
+		public static string GetText435() => Cache[435] ?? DecodeString(435, 12861, 26);
+
+		public static string GetText436() => Cache[436] ?? DecodeString(436, 12887, 26);
+
+		public static string GetText437() => Cache[437] ?? DecodeString(437, 12913, 26);
+
+		public static string GetText438() => Cache[438] ?? DecodeString(438, 12939, 26);
+
+		public static string GetText439() => Cache[439] ?? DecodeString(439, 12965, 26);
+
+		public static string GetText440() => Cache[440] ?? DecodeString(440, 12991, 26);
+
+		public static string GetText441() => Cache[441] ?? DecodeString(441, 13017, 26);
+
+		public static string GetText442() => Cache[442] ?? DecodeString(442, 13043, 26);
+
+		public static string GetText443() => Cache[443] ?? DecodeString(443, 13069, 26);
+
+		public static string GetText444() => Cache[444] ?? DecodeString(444, 13095, 26);
+
+		public static string GetText445() => Cache[445] ?? DecodeString(445, 13121, 26);
+
+		public static string GetText446() => Cache[446] ?? DecodeString(446, 13147, 26);
+
+		public static string GetText447() => Cache[447] ?? DecodeString(447, 13173, 26);
+
+		public static string GetText448() => Cache[448] ?? DecodeString(448, 13199, 26);
+
+		public static string GetText449() => Cache[449] ?? DecodeString(449, 13225, 26);
+
+		public static string GetText450() => Cache[450] ?? DecodeString(450, 13251, 26);
+
+		public static string GetText451() => Cache[451] ?? DecodeString(451, 13277, 26);
+
+		public static string GetText452() => Cache[452] ?? DecodeString(452, 13303, 26);
+
+		public static string GetText453() => Cache[453] ?? DecodeString(453, 13329, 26);
+
+		public static string GetText454() => Cache[454] ?? DecodeString(454, 13355, 26);
+
+		public static string GetText455() => Cache[455] ?? DecodeString(455, 13381, 26);
+
+		public static string GetText456() => Cache[456] ?? DecodeString(456, 13407, 26);
+
+		public static string GetText457() => Cache[457] ?? DecodeString(457, 13433, 26);
+
+		public static string GetText458() => Cache[458] ?? DecodeString(458, 13459, 26);
+
+		public static string GetText459() => Cache[459] ?? DecodeString(459, 13485, 26);
+
+		public static string GetText460() => Cache[460] ?? DecodeString(460, 13511, 26);
+
+		public static string GetText461() => Cache[461] ?? DecodeString(461, 13537, 26);
+
+		public static string GetText462() => Cache[462] ?? DecodeString(462, 13563, 26);
+
+		public static string GetText463() => Cache[463] ?? DecodeString(463, 13589, 26);
+
+		public static string GetText464() => Cache[464] ?? DecodeString(464, 13615, 26);
+
+		public static string GetText465() => Cache[465] ?? DecodeString(465, 13641, 26);
+
+		public static string GetText466() => Cache[466] ?? DecodeString(466, 13667, 26);
+
+		public static string GetText467() => Cache[467] ?? DecodeString(467, 13693, 26);
+
+		public static string GetText468() => Cache[468] ?? DecodeString(468, 13719, 26);
+
+		public static string GetText469() => Cache[469] ?? DecodeString(469, 13745, 26);
+
+		public static string GetText470() => Cache[470] ?? DecodeString(470, 13771, 26);
+
+		public static string GetText471() => Cache[471] ?? DecodeString(471, 13797, 26);
+
+		public static string GetText472() => Cache[472] ?? DecodeString(472, 13823, 26);
+
+		public static string GetText473() => Cache[473] ?? DecodeString(473, 13849, 26);
+
+		public static string GetText474() => Cache[474] ?? DecodeString(474, 13875, 26);
+
+		public static string GetText475() => Cache[475] ?? DecodeString(475, 13901, 26);
+
+		public static string GetText476() => Cache[476] ?? DecodeString(476, 13927, 26);
+
+		public static string GetText477() => Cache[477] ?? DecodeString(477, 13953, 26);
+
+		public static string GetText478() => Cache[478] ?? DecodeString(478, 13979, 26);
+
+		public static string GetText479() => Cache[479] ?? DecodeString(479, 14005, 26);
+
+		public static string GetText480() => Cache[480] ?? DecodeString(480, 14031, 26);
+
+		public static string GetText481() => Cache[481] ?? DecodeString(481, 14057, 26);
+
+		public static string GetText482() => Cache[482] ?? DecodeString(482, 14083, 26);
+
+		public static string GetText483() => Cache[483] ?? DecodeString(483, 14109, 26);
+
+		public static string GetText484() => Cache[484] ?? DecodeString(484, 14135, 26);
+
+		public static string GetText485() => Cache[485] ?? DecodeString(485, 14161, 26);
+
+		public static string GetText486() => Cache[486] ?? DecodeString(486, 14187, 26);
+
+		public static string GetText487() => Cache[487] ?? DecodeString(487, 14213, 26);
+
+		public static string GetText488() => Cache[488] ?? DecodeString(488, 14239, 26);
+
+		public static string GetText489() => Cache[489] ?? DecodeString(489, 14265, 26);
+
+		public static string GetText490() => Cache[490] ?? DecodeString(490, 14291, 26);
+
+		public static string GetText491() => Cache[491] ?? DecodeString(491, 14317, 26);
+
+		public static string GetText492() => Cache[492] ?? DecodeString(492, 14343, 26);
+
+		public static string GetText493() => Cache[493] ?? DecodeString(493, 14369, 26);
+
+		public static string GetText494() => Cache[494] ?? DecodeString(494, 14395, 26);
+
+		public static string GetText495() => Cache[495] ?? DecodeString(495, 14421, 26);
+
+		public static string GetText496() => Cache[496] ?? DecodeString(496, 14447, 26);
+
+		public static string GetText497() => Cache[497] ?? DecodeString(497, 14473, 26);
+
+		public static string GetText498() => Cache[498] ?? DecodeString(498, 14499, 26);
+
+		public static string GetText499() => Cache[499] ?? DecodeString(499, 14525, 26);
+
+		public static string GetText500() => Cache[500] ?? DecodeString(500, 14551, 26);
+
+		public static string GetText501() => Cache[501] ?? DecodeString(501, 14577, 26);
+
+		public static string GetText502() => Cache[502] ?? DecodeString(502, 14603, 26);
+
+		public static string GetText503() => Cache[503] ?? DecodeString(503, 14629, 26);
+
+		public static string GetText504() => Cache[504] ?? DecodeString(504, 14655, 26);
+
+		public static string GetText505() => Cache[505] ?? DecodeString(505, 14681, 26);
+
+		public static string GetText506() => Cache[506] ?? DecodeString(506, 14707, 26);
+
+		public static string GetText507() => Cache[507] ?? DecodeString(507, 14733, 26);
+
+		public static string GetText508() => Cache[508] ?? DecodeString(508, 14759, 26);
+
+		public static string GetText509() => Cache[509] ?? DecodeString(509, 14785, 26);
+
+		public static string GetText510() => Cache[510] ?? DecodeString(510, 14811, 26);
+
+		public static string GetText511() => Cache[511] ?? DecodeString(511, 14837, 26);
+
+		public static string GetText512() => Cache[512] ?? DecodeString(512, 14863, 26);
+
+		public static string GetText513() => Cache[513] ?? DecodeString(513, 14889, 26);
+
+		public static string GetText514() => Cache[514] ?? DecodeString(514, 14915, 26);
+
+		public static string GetText515() => Cache[515] ?? DecodeString(515, 14941, 26);
+
+		public static string GetText516() => Cache[516] ?? DecodeString(516, 14967, 26);
+
+		public static string GetText517() => Cache[517] ?? DecodeString(517, 14993, 26);
+
+		public static string GetText518() => Cache[518] ?? DecodeString(518, 15019, 26);
+
+		public static string GetText519() => Cache[519] ?? DecodeString(519, 15045, 26);
+
+		public static string GetText520() => Cache[520] ?? DecodeString(520, 15071, 26);
+
+		public static string GetText521() => Cache[521] ?? DecodeString(521, 15097, 26);
+
+		public static string GetText522() => Cache[522] ?? DecodeString(522, 15123, 26);
+
+		public static string GetText523() => Cache[523] ?? DecodeString(523, 15149, 26);
+
+		public static string GetText524() => Cache[524] ?? DecodeString(524, 15175, 26);
+
+		public static string GetText525() => Cache[525] ?? DecodeString(525, 15201, 26);
+
+		public static string GetText526() => Cache[526] ?? DecodeString(526, 15227, 26);
+
+		public static string GetText527() => Cache[527] ?? DecodeString(527, 15253, 26);
+
+		public static string GetText528() => Cache[528] ?? DecodeString(528, 15279, 26);
+
+		public static string GetText529() => Cache[529] ?? DecodeString(529, 15305, 26);
+
+		public static string GetText530() => Cache[530] ?? DecodeString(530, 15331, 26);
+
+		public static string GetText531() => Cache[531] ?? DecodeString(531, 15357, 26);
+
+		public static string GetText532() => Cache[532] ?? DecodeString(532, 15383, 26);
+
+		public static string GetText533() => Cache[533] ?? DecodeString(533, 15409, 26);
+
+		public static string GetText534() => Cache[534] ?? DecodeString(534, 15435, 26);
+
+		public static string GetText535() => Cache[535] ?? DecodeString(535, 15461, 26);
+
+		public static string GetText536() => Cache[536] ?? DecodeString(536, 15487, 26);
+
+		public static string GetText537() => Cache[537] ?? DecodeString(537, 15513, 26);
+
+		public static string GetText538() => Cache[538] ?? DecodeString(538, 15539, 26);
+
+		public static string GetText539() => Cache[539] ?? DecodeString(539, 15565, 26);
+
+		public static string GetText540() => Cache[540] ?? DecodeString(540, 15591, 26);
+
+		public static string GetText541() => Cache[541] ?? DecodeString(541, 15617, 26);
+
+		public static string GetText542() => Cache[542] ?? DecodeString(542, 15643, 26);
+
+		public static string GetText543() => Cache[543] ?? DecodeString(543, 15669, 26);
+
+		public static string GetText544() => Cache[544] ?? DecodeString(544, 15695, 26);
+
+		public static string GetText545() => Cache[545] ?? DecodeString(545, 15721, 26);
+
+		public static string GetText546() => Cache[546] ?? DecodeString(546, 15747, 26);
+
+		public static string GetText547() => Cache[547] ?? DecodeString(547, 15773, 26);
+
+		public static string GetText548() => Cache[548] ?? DecodeString(548, 15799, 26);
+
+		public static string GetText549() => Cache[549] ?? DecodeString(549, 15825, 26);
+
+		public static string GetText550() => Cache[550] ?? DecodeString(550, 15851, 26);
+
+		public static string GetText551() => Cache[551] ?? DecodeString(551, 15877, 26);
+
+		public static string GetText552() => Cache[552] ?? DecodeString(552, 15903, 26);
+
+		public static string GetText553() => Cache[553] ?? DecodeString(553, 15929, 26);
+
+		public static string GetText554() => Cache[554] ?? DecodeString(554, 15955, 26);
+
+		public static string GetText555() => Cache[555] ?? DecodeString(555, 15981, 26);
+
+		public static string GetText556() => Cache[556] ?? DecodeString(556, 16007, 26);
+
+		public static string GetText557() => Cache[557] ?? DecodeString(557, 16033, 26);
+
+		public static string GetText558() => Cache[558] ?? DecodeString(558, 16059, 26);
+
+		public static string GetText559() => Cache[559] ?? DecodeString(559, 16085, 26);
+
+		public static string GetText560() => Cache[560] ?? DecodeString(560, 16111, 26);
+
+		public static string GetText561() => Cache[561] ?? DecodeString(561, 16137, 26);
+
+		public static string GetText562() => Cache[562] ?? DecodeString(562, 16163, 26);
+
+		public static string GetText563() => Cache[563] ?? DecodeString(563, 16189, 26);
+
+		public static string GetText564() => Cache[564] ?? DecodeString(564, 16215, 26);
+
+		public static string GetText565() => Cache[565] ?? DecodeString(565, 16241, 26);
+
+		public static string GetText566() => Cache[566] ?? DecodeString(566, 16267, 26);
+
+		public static string GetText567() => Cache[567] ?? DecodeString(567, 16293, 26);
+
+		public static string GetText568() => Cache[568] ?? DecodeString(568, 16319, 26);
+
+		public static string GetText569() => Cache[569] ?? DecodeString(569, 16345, 26);
+
+		public static string GetText570() => Cache[570] ?? DecodeString(570, 16371, 26);
+
+		public static string GetText571() => Cache[571] ?? DecodeString(571, 16397, 26);
+
+		public static string GetText572() => Cache[572] ?? DecodeString(572, 16423, 26);
+
+		public static string GetText573() => Cache[573] ?? DecodeString(573, 16449, 26);
+
+		public static string GetText574() => Cache[574] ?? DecodeString(574, 16475, 26);
+
+		public static string GetText575() => Cache[575] ?? DecodeString(575, 16501, 26);
+
+		public static string GetText576() => Cache[576] ?? DecodeString(576, 16527, 26);
+
+		public static string GetText577() => Cache[577] ?? DecodeString(577, 16553, 26);
+
+		public static string GetText578() => Cache[578] ?? DecodeString(578, 16579, 26);
+
+		public static string GetText579() => Cache[579] ?? DecodeString(579, 16605, 26);
+
+		public static string GetText580() => Cache[580] ?? DecodeString(580, 16631, 26);
+
+		public static string GetText581() => Cache[581] ?? DecodeString(581, 16657, 26);
+
+		public static string GetText582() => Cache[582] ?? DecodeString(582, 16683, 26);
+
+		public static string GetText583() => Cache[583] ?? DecodeString(583, 16709, 26);
+
+		public static string GetText584() => Cache[584] ?? DecodeString(584, 16735, 26);
+
+		public static string GetText585() => Cache[585] ?? DecodeString(585, 16761, 26);
+
+		public static string GetText586() => Cache[586] ?? DecodeString(586, 16787, 26);
+
+		public static string GetText587() => Cache[587] ?? DecodeString(587, 16813, 26);
+
+		public static string GetText588() => Cache[588] ?? DecodeString(588, 16839, 26);
+
+		public static string GetText589() => Cache[589] ?? DecodeString(589, 16865, 26);
+
+		public static string GetText590() => Cache[590] ?? DecodeString(590, 16891, 26);
+
+		public static string GetText591() => Cache[591] ?? DecodeString(591, 16917, 26);
+
+		public static string GetText592() => Cache[592] ?? DecodeString(592, 16943, 26);
+
+		public static string GetText593() => Cache[593] ?? DecodeString(593, 16969, 26);
+
+		public static string GetText594() => Cache[594] ?? DecodeString(594, 16995, 26);
+
+		public static string GetText595() => Cache[595] ?? DecodeString(595, 17021, 26);
+
+		public static string GetText596() => Cache[596] ?? DecodeString(596, 17047, 26);
+
+		public static string GetText597() => Cache[597] ?? DecodeString(597, 17073, 26);
+
+		public static string GetText598() => Cache[598] ?? DecodeString(598, 17099, 26);
+
+		public static string GetText599() => Cache[599] ?? DecodeString(599, 17125, 26);
+
+		public static string GetText600() => Cache[600] ?? DecodeString(600, 17151, 26);
+
+		public static string GetText601() => Cache[601] ?? DecodeString(601, 17177, 26);
+
+		public static string GetText602() => Cache[602] ?? DecodeString(602, 17203, 26);
+
+		public static string GetText603() => Cache[603] ?? DecodeString(603, 17229, 26);
+
+		public static string GetText604() => Cache[604] ?? DecodeString(604, 17255, 26);
+
+		public static string GetText605() => Cache[605] ?? DecodeString(605, 17281, 26);
+
+		public static string GetText606() => Cache[606] ?? DecodeString(606, 17307, 26);
+
+		public static string GetText607() => Cache[607] ?? DecodeString(607, 17333, 26);
+
+		public static string GetText608() => Cache[608] ?? DecodeString(608, 17359, 26);
+
+		public static string GetText609() => Cache[609] ?? DecodeString(609, 17385, 26);
+
+		public static string GetText610() => Cache[610] ?? DecodeString(610, 17411, 26);
+
+		public static string GetText611() => Cache[611] ?? DecodeString(611, 17437, 26);
+
+		public static string GetText612() => Cache[612] ?? DecodeString(612, 17463, 26);
+
+		public static string GetText613() => Cache[613] ?? DecodeString(613, 17489, 26);
+
+		public static string GetText614() => Cache[614] ?? DecodeString(614, 17515, 26);
+
+		public static string GetText615() => Cache[615] ?? DecodeString(615, 17541, 26);
+
+		public static string GetText616() => Cache[616] ?? DecodeString(616, 17567, 26);
+
+		public static string GetText617() => Cache[617] ?? DecodeString(617, 17593, 26);
+
+		public static string GetText618() => Cache[618] ?? DecodeString(618, 17619, 26);
+
+		public static string GetText619() => Cache[619] ?? DecodeString(619, 17645, 26);
+
+		public static string GetText620() => Cache[620] ?? DecodeString(620, 17671, 26);
+
+		public static string GetText621() => Cache[621] ?? DecodeString(621, 17697, 26);
+
+		public static string GetText622() => Cache[622] ?? DecodeString(622, 17723, 26);
+
+		public static string GetText623() => Cache[623] ?? DecodeString(623, 17749, 26);
+
+		public static string GetText624() => Cache[624] ?? DecodeString(624, 17775, 26);
+
+		public static string GetText625() => Cache[625] ?? DecodeString(625, 17801, 26);
+
+		public static string GetText626() => Cache[626] ?? DecodeString(626, 17827, 26);
+
+		public static string GetText627() => Cache[627] ?? DecodeString(627, 17853, 26);
+
+		public static string GetText628() => Cache[628] ?? DecodeString(628, 17879, 26);
+
+		public static string GetText629() => Cache[629] ?? DecodeString(629, 17905, 26);
+
+		public static string GetText630() => Cache[630] ?? DecodeString(630, 17931, 26);
+
+		public static string GetText631() => Cache[631] ?? DecodeString(631, 17957, 26);
+
+		public static string GetText632() => Cache[632] ?? DecodeString(632, 17983, 26);
+
+		public static string GetText633() => Cache[633] ?? DecodeString(633, 18009, 26);
+
+		public static string GetText634() => Cache[634] ?? DecodeString(634, 18035, 26);
+
+		public static string GetText635() => Cache[635] ?? DecodeString(635, 18061, 26);
+
+		public static string GetText636() => Cache[636] ?? DecodeString(636, 18087, 26);
+
+		public static string GetText637() => Cache[637] ?? DecodeString(637, 18113, 26);
+
+		public static string GetText638() => Cache[638] ?? DecodeString(638, 18139, 26);
+
+		public static string GetText639() => Cache[639] ?? DecodeString(639, 18165, 26);
+
+		public static string GetText640() => Cache[640] ?? DecodeString(640, 18191, 26);
+
+		public static string GetText641() => Cache[641] ?? DecodeString(641, 18217, 26);
+
+		public static string GetText642() => Cache[642] ?? DecodeString(642, 18243, 26);
+
+		public static string GetText643() => Cache[643] ?? DecodeString(643, 18269, 26);
+
+		public static string GetText644() => Cache[644] ?? DecodeString(644, 18295, 26);
+
+		public static string GetText645() => Cache[645] ?? DecodeString(645, 18321, 26);
+
+		public static string GetText646() => Cache[646] ?? DecodeString(646, 18347, 26);
+
+		public static string GetText647() => Cache[647] ?? DecodeString(647, 18373, 26);
+
+		public static string GetText648() => Cache[648] ?? DecodeString(648, 18399, 26);
+
+		public static string GetText649() => Cache[649] ?? DecodeString(649, 18425, 26);
+
+		public static string GetText650() => Cache[650] ?? DecodeString(650, 18451, 26);
+
+		public static string GetText651() => Cache[651] ?? DecodeString(651, 18477, 26);
+
+		public static string GetText652() => Cache[652] ?? DecodeString(652, 18503, 26);
+
+		public static string GetText653() => Cache[653] ?? DecodeString(653, 18529, 26);
+
+		public static string GetText654() => Cache[654] ?? DecodeString(654, 18555, 26);
+
+		public static string GetText655() => Cache[655] ?? DecodeString(655, 18581, 26);
+
+		public static string GetText656() => Cache[656] ?? DecodeString(656, 18607, 26);
+
+		public static string GetText657() => Cache[657] ?? DecodeString(657, 18633, 26);
+
+		public static string GetText658() => Cache[658] ?? DecodeString(658, 18659, 26);
+
+		public static string GetText659() => Cache[659] ?? DecodeString(659, 18685, 26);
+
+		public static string GetText660() => Cache[660] ?? DecodeString(660, 18711, 26);
+
+		public static string GetText661() => Cache[661] ?? DecodeString(661, 18737, 26);
+
+		public static string GetText662() => Cache[662] ?? DecodeString(662, 18763, 26);
+
+		public static string GetText663() => Cache[663] ?? DecodeString(663, 18789, 26);
+
+		public static string GetText664() => Cache[664] ?? DecodeString(664, 18815, 26);
+
+		public static string GetText665() => Cache[665] ?? DecodeString(665, 18841, 26);
+
+		public static string GetText666() => Cache[666] ?? DecodeString(666, 18867, 26);
+
+		public static string GetText667() => Cache[667] ?? DecodeString(667, 18893, 26);
+
+		public static string GetText668() => Cache[668] ?? DecodeString(668, 18919, 26);
+
+		public static string GetText669() => Cache[669] ?? DecodeString(669, 18945, 26);
+
+		public static string GetText670() => Cache[670] ?? DecodeString(670, 18971, 26);
+
+		public static string GetText671() => Cache[671] ?? DecodeString(671, 18997, 26);
+
+		public static string GetText672() => Cache[672] ?? DecodeString(672, 19023, 26);
+
+		public static string GetText673() => Cache[673] ?? DecodeString(673, 19049, 26);
+
+		public static string GetText674() => Cache[674] ?? DecodeString(674, 19075, 26);
+
+		public static string GetText675() => Cache[675] ?? DecodeString(675, 19101, 26);
+
+		public static string GetText676() => Cache[676] ?? DecodeString(676, 19127, 26);
+
+		public static string GetText677() => Cache[677] ?? DecodeString(677, 19153, 26);
+
+		public static string GetText678() => Cache[678] ?? DecodeString(678, 19179, 26);
+
+		public static string GetText679() => Cache[679] ?? DecodeString(679, 19205, 26);
+
+		public static string GetText680() => Cache[680] ?? DecodeString(680, 19231, 26);
+
+		public static string GetText681() => Cache[681] ?? DecodeString(681, 19257, 26);
+
+		public static string GetText682() => Cache[682] ?? DecodeString(682, 19283, 26);
+
+		public static string GetText683() => Cache[683] ?? DecodeString(683, 19309, 26);
+
+		public static string GetText684() => Cache[684] ?? DecodeString(684, 19335, 26);
+
+		public static string GetText685() => Cache[685] ?? DecodeString(685, 19361, 26);
+
+		public static string GetText686() => Cache[686] ?? DecodeString(686, 19387, 26);
+
+		public static string GetText687() => Cache[687] ?? DecodeString(687, 19413, 26);
+
+		public static string GetText688() => Cache[688] ?? DecodeString(688, 19439, 26);
+
+		public static string GetText689() => Cache[689] ?? DecodeString(689, 19465, 26);
+
+		public static string GetText690() => Cache[690] ?? DecodeString(690, 19491, 26);
+
+		public static string GetText691() => Cache[691] ?? DecodeString(691, 19517, 26);
+
+		public static string GetText692() => Cache[692] ?? DecodeString(692, 19543, 26);
+
+		public static string GetText693() => Cache[693] ?? DecodeString(693, 19569, 26);
+
+		public static string GetText694() => Cache[694] ?? DecodeString(694, 19595, 26);
+
+		public static string GetText695() => Cache[695] ?? DecodeString(695, 19621, 26);
+
+		public static string GetText696() => Cache[696] ?? DecodeString(696, 19647, 26);
+
+		public static string GetText697() => Cache[697] ?? DecodeString(697, 19673, 26);
+
+		public static string GetText698() => Cache[698] ?? DecodeString(698, 19699, 26);
+
+		public static string GetText699() => Cache[699] ?? DecodeString(699, 19725, 26);
+
+		public static string GetText700() => Cache[700] ?? DecodeString(700, 19751, 26);
+
+		public static string GetText701() => Cache[701] ?? DecodeString(701, 19777, 26);
+
+		public static string GetText702() => Cache[702] ?? DecodeString(702, 19803, 26);
+
+		public static string GetText703() => Cache[703] ?? DecodeString(703, 19829, 26);
+
+		public static string GetText704() => Cache[704] ?? DecodeString(704, 19855, 26);
+
+		public static string GetText705() => Cache[705] ?? DecodeString(705, 19881, 26);
+
+		public static string GetText706() => Cache[706] ?? DecodeString(706, 19907, 26);
+
+		public static string GetText707() => Cache[707] ?? DecodeString(707, 19933, 26);
+
+		public static string GetText708() => Cache[708] ?? DecodeString(708, 19959, 26);
+
+		public static string GetText709() => Cache[709] ?? DecodeString(709, 19985, 26);
+
+		public static string GetText710() => Cache[710] ?? DecodeString(710, 20011, 26);
+
+		public static string GetText711() => Cache[711] ?? DecodeString(711, 20037, 26);
+
+		public static string GetText712() => Cache[712] ?? DecodeString(712, 20063, 26);
+
+		public static string GetText713() => Cache[713] ?? DecodeString(713, 20089, 26);
+
+		public static string GetText714() => Cache[714] ?? DecodeString(714, 20115, 26);
+
+		public static string GetText715() => Cache[715] ?? DecodeString(715, 20141, 26);
+
+		public static string GetText716() => Cache[716] ?? DecodeString(716, 20167, 26);
+
+		public static string GetText717() => Cache[717] ?? DecodeString(717, 20193, 26);
+
+		public static string GetText718() => Cache[718] ?? DecodeString(718, 20219, 26);
+
+		public static string GetText719() => Cache[719] ?? DecodeString(719, 20245, 26);
+
+		public static string GetText720() => Cache[720] ?? DecodeString(720, 20271, 26);
+
+		public static string GetText721() => Cache[721] ?? DecodeString(721, 20297, 26);
+
+		public static string GetText722() => Cache[722] ?? DecodeString(722, 20323, 26);
+
+		public static string GetText723() => Cache[723] ?? DecodeString(723, 20349, 26);
+
+		public static string GetText724() => Cache[724] ?? DecodeString(724, 20375, 26);
+
+		public static string GetText725() => Cache[725] ?? DecodeString(725, 20401, 26);
+
+		public static string GetText726() => Cache[726] ?? DecodeString(726, 20427, 26);
+
+		public static string GetText727() => Cache[727] ?? DecodeString(727, 20453, 26);
+
+		public static string GetText728() => Cache[728] ?? DecodeString(728, 20479, 26);
+
+		public static string GetText729() => Cache[729] ?? DecodeString(729, 20505, 26);
+
+		public static string GetText730() => Cache[730] ?? DecodeString(730, 20531, 26);
+
+		public static string GetText731() => Cache[731] ?? DecodeString(731, 20557, 26);
 	}
 }
