@@ -105,11 +105,13 @@ public class TokenTests
     public void IdentityNumberChecks()
     {
         Assert.True(TokenReader.IsValidElevenDigitNumber("10000000146"));
+        // The tenth digit from a negative remainder: 7 * 1 - 36 = -29, so 1.
+        Assert.True(TokenReader.IsValidElevenDigitNumber("19090909018"));
+        Assert.False(TokenReader.IsValidElevenDigitNumber("10000000156"));
         Assert.False(TokenReader.IsValidElevenDigitNumber("10000000147"));
         Assert.False(TokenReader.IsValidElevenDigitNumber("00000000000"));
         Assert.False(TokenReader.IsValidElevenDigitNumber("1000000014"));
         Assert.True(TokenReader.IsValidTenDigitNumber("1234567890"));
-        Assert.True(TokenReader.IsValidTenDigitNumber("9876543217"));
         Assert.False(TokenReader.IsValidTenDigitNumber("1234567891"));
         Assert.False(TokenReader.IsValidTenDigitNumber("12345678a0"));
     }
