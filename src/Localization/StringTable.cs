@@ -834,169 +834,13 @@ namespace Localization
 		/// </summary>
 		public static string GetText374() => Cache[374] ?? DecodeString(374, 11248, 53);
 
-		public static string GetText375() => Cache[375] ?? DecodeString(375, 11301, 26);
-
-		public static string GetText376() => Cache[376] ?? DecodeString(376, 11327, 26);
-
-		public static string GetText377() => Cache[377] ?? DecodeString(377, 11353, 26);
-
-		public static string GetText378() => Cache[378] ?? DecodeString(378, 11379, 26);
-
-		public static string GetText379() => Cache[379] ?? DecodeString(379, 11405, 26);
-
-		public static string GetText380() => Cache[380] ?? DecodeString(380, 11431, 26);
-
-		public static string GetText381() => Cache[381] ?? DecodeString(381, 11457, 26);
-
-		public static string GetText382() => Cache[382] ?? DecodeString(382, 11483, 26);
-
-		public static string GetText383() => Cache[383] ?? DecodeString(383, 11509, 26);
-
-		public static string GetText384() => Cache[384] ?? DecodeString(384, 11535, 26);
-
-		public static string GetText385() => Cache[385] ?? DecodeString(385, 11561, 26);
-
-		public static string GetText386() => Cache[386] ?? DecodeString(386, 11587, 26);
-
-		public static string GetText387() => Cache[387] ?? DecodeString(387, 11613, 26);
-
-		public static string GetText388() => Cache[388] ?? DecodeString(388, 11639, 26);
-
-		public static string GetText389() => Cache[389] ?? DecodeString(389, 11665, 26);
-
 		public static string GetText390() => Cache[390] ?? DecodeString(390, 11691, 26);
 
 		public static string GetText391() => Cache[391] ?? DecodeString(391, 11717, 26);
 
-		public static string GetText392() => Cache[392] ?? DecodeString(392, 11743, 26);
-
-		public static string GetText393() => Cache[393] ?? DecodeString(393, 11769, 26);
-
-		public static string GetText394() => Cache[394] ?? DecodeString(394, 11795, 26);
-
-		public static string GetText395() => Cache[395] ?? DecodeString(395, 11821, 26);
-
-		public static string GetText396() => Cache[396] ?? DecodeString(396, 11847, 26);
-
-		public static string GetText397() => Cache[397] ?? DecodeString(397, 11873, 26);
-
-		public static string GetText398() => Cache[398] ?? DecodeString(398, 11899, 26);
-
-		public static string GetText399() => Cache[399] ?? DecodeString(399, 11925, 26);
-
-		public static string GetText400() => Cache[400] ?? DecodeString(400, 11951, 26);
-
-		public static string GetText401() => Cache[401] ?? DecodeString(401, 11977, 26);
-
-		public static string GetText402() => Cache[402] ?? DecodeString(402, 12003, 26);
-
-		public static string GetText403() => Cache[403] ?? DecodeString(403, 12029, 26);
-
-		public static string GetText404() => Cache[404] ?? DecodeString(404, 12055, 26);
-
-		public static string GetText405() => Cache[405] ?? DecodeString(405, 12081, 26);
-
-		public static string GetText406() => Cache[406] ?? DecodeString(406, 12107, 26);
-
-		public static string GetText407() => Cache[407] ?? DecodeString(407, 12133, 26);
-
-		public static string GetText408() => Cache[408] ?? DecodeString(408, 12159, 26);
-
-		public static string GetText409() => Cache[409] ?? DecodeString(409, 12185, 26);
-
-		public static string GetText410() => Cache[410] ?? DecodeString(410, 12211, 26);
-
-		public static string GetText411() => Cache[411] ?? DecodeString(411, 12237, 26);
-
-		public static string GetText412() => Cache[412] ?? DecodeString(412, 12263, 26);
-
-		public static string GetText413() => Cache[413] ?? DecodeString(413, 12289, 26);
-
-		public static string GetText414() => Cache[414] ?? DecodeString(414, 12315, 26);
-
-		public static string GetText415() => Cache[415] ?? DecodeString(415, 12341, 26);
-
-		public static string GetText416() => Cache[416] ?? DecodeString(416, 12367, 26);
-
-		public static string GetText417() => Cache[417] ?? DecodeString(417, 12393, 26);
-
-		public static string GetText418() => Cache[418] ?? DecodeString(418, 12419, 26);
-
-		public static string GetText419() => Cache[419] ?? DecodeString(419, 12445, 26);
-
-		public static string GetText420() => Cache[420] ?? DecodeString(420, 12471, 26);
-
-		public static string GetText421() => Cache[421] ?? DecodeString(421, 12497, 26);
-
-		public static string GetText422() => Cache[422] ?? DecodeString(422, 12523, 26);
-
-		public static string GetText423() => Cache[423] ?? DecodeString(423, 12549, 26);
-
-		public static string GetText424() => Cache[424] ?? DecodeString(424, 12575, 26);
-
-		public static string GetText425() => Cache[425] ?? DecodeString(425, 12601, 26);
-
-		public static string GetText426() => Cache[426] ?? DecodeString(426, 12627, 26);
-
-		public static string GetText427() => Cache[427] ?? DecodeString(427, 12653, 26);
-
-		public static string GetText428() => Cache[428] ?? DecodeString(428, 12679, 26);
-
-		public static string GetText429() => Cache[429] ?? DecodeString(429, 12705, 26);
-
-		public static string GetText430() => Cache[430] ?? DecodeString(430, 12731, 26);
-
-		public static string GetText431() => Cache[431] ?? DecodeString(431, 12757, 26);
-
-		public static string GetText432() => Cache[432] ?? DecodeString(432, 12783, 26);
-
-		public static string GetText433() => Cache[433] ?? DecodeString(433, 12809, 26);
-
-		public static string GetText434() => Cache[434] ?? DecodeString(434, 12835, 26);
-
-		public static string GetText435() => Cache[435] ?? DecodeString(435, 12861, 26);
-
-		public static string GetText436() => Cache[436] ?? DecodeString(436, 12887, 26);
-
-		public static string GetText437() => Cache[437] ?? DecodeString(437, 12913, 26);
-
-		public static string GetText438() => Cache[438] ?? DecodeString(438, 12939, 26);
-
-		public static string GetText439() => Cache[439] ?? DecodeString(439, 12965, 26);
-
-		public static string GetText440() => Cache[440] ?? DecodeString(440, 12991, 26);
-
-		public static string GetText441() => Cache[441] ?? DecodeString(441, 13017, 26);
-
-		public static string GetText442() => Cache[442] ?? DecodeString(442, 13043, 26);
-
-		public static string GetText443() => Cache[443] ?? DecodeString(443, 13069, 26);
-
 		public static string GetText444() => Cache[444] ?? DecodeString(444, 13095, 26);
 
-		public static string GetText445() => Cache[445] ?? DecodeString(445, 13121, 26);
-
-		public static string GetText446() => Cache[446] ?? DecodeString(446, 13147, 26);
-
-		public static string GetText447() => Cache[447] ?? DecodeString(447, 13173, 26);
-
-		public static string GetText448() => Cache[448] ?? DecodeString(448, 13199, 26);
-
-		public static string GetText449() => Cache[449] ?? DecodeString(449, 13225, 26);
-
-		public static string GetText450() => Cache[450] ?? DecodeString(450, 13251, 26);
-
 		public static string GetText451() => Cache[451] ?? DecodeString(451, 13277, 26);
-
-		public static string GetText452() => Cache[452] ?? DecodeString(452, 13303, 26);
-
-		public static string GetText453() => Cache[453] ?? DecodeString(453, 13329, 26);
-
-		public static string GetText454() => Cache[454] ?? DecodeString(454, 13355, 26);
-
-		public static string GetText455() => Cache[455] ?? DecodeString(455, 13381, 26);
-
-		public static string GetText456() => Cache[456] ?? DecodeString(456, 13407, 26);
 
 		public static string GetText457() => Cache[457] ?? DecodeString(457, 13433, 26);
 
@@ -1006,67 +850,11 @@ namespace Localization
 
 		public static string GetText460() => Cache[460] ?? DecodeString(460, 13511, 26);
 
-		public static string GetText461() => Cache[461] ?? DecodeString(461, 13537, 26);
-
-		public static string GetText462() => Cache[462] ?? DecodeString(462, 13563, 26);
-
-		public static string GetText463() => Cache[463] ?? DecodeString(463, 13589, 26);
-
-		public static string GetText464() => Cache[464] ?? DecodeString(464, 13615, 26);
-
-		public static string GetText465() => Cache[465] ?? DecodeString(465, 13641, 26);
-
-		public static string GetText466() => Cache[466] ?? DecodeString(466, 13667, 26);
-
-		public static string GetText467() => Cache[467] ?? DecodeString(467, 13693, 26);
-
-		public static string GetText468() => Cache[468] ?? DecodeString(468, 13719, 26);
-
-		public static string GetText469() => Cache[469] ?? DecodeString(469, 13745, 26);
-
-		public static string GetText470() => Cache[470] ?? DecodeString(470, 13771, 26);
-
-		public static string GetText471() => Cache[471] ?? DecodeString(471, 13797, 26);
-
-		public static string GetText472() => Cache[472] ?? DecodeString(472, 13823, 26);
-
-		public static string GetText473() => Cache[473] ?? DecodeString(473, 13849, 26);
-
-		public static string GetText474() => Cache[474] ?? DecodeString(474, 13875, 26);
-
-		public static string GetText475() => Cache[475] ?? DecodeString(475, 13901, 26);
-
-		public static string GetText476() => Cache[476] ?? DecodeString(476, 13927, 26);
-
-		public static string GetText477() => Cache[477] ?? DecodeString(477, 13953, 26);
-
-		public static string GetText478() => Cache[478] ?? DecodeString(478, 13979, 26);
-
 		public static string GetText479() => Cache[479] ?? DecodeString(479, 14005, 26);
 
 		public static string GetText480() => Cache[480] ?? DecodeString(480, 14031, 26);
 
 		public static string GetText481() => Cache[481] ?? DecodeString(481, 14057, 26);
-
-		public static string GetText482() => Cache[482] ?? DecodeString(482, 14083, 26);
-
-		public static string GetText483() => Cache[483] ?? DecodeString(483, 14109, 26);
-
-		public static string GetText484() => Cache[484] ?? DecodeString(484, 14135, 26);
-
-		public static string GetText485() => Cache[485] ?? DecodeString(485, 14161, 26);
-
-		public static string GetText486() => Cache[486] ?? DecodeString(486, 14187, 26);
-
-		public static string GetText487() => Cache[487] ?? DecodeString(487, 14213, 26);
-
-		public static string GetText488() => Cache[488] ?? DecodeString(488, 14239, 26);
-
-		public static string GetText489() => Cache[489] ?? DecodeString(489, 14265, 26);
-
-		public static string GetText490() => Cache[490] ?? DecodeString(490, 14291, 26);
-
-		public static string GetText491() => Cache[491] ?? DecodeString(491, 14317, 26);
 
 		public static string GetText492() => Cache[492] ?? DecodeString(492, 14343, 26);
 
@@ -1244,20 +1032,6 @@ namespace Localization
 
 		public static string GetText579() => Cache[579] ?? DecodeString(579, 16605, 26);
 
-		public static string GetText580() => Cache[580] ?? DecodeString(580, 16631, 26);
-
-		public static string GetText581() => Cache[581] ?? DecodeString(581, 16657, 26);
-
-		public static string GetText582() => Cache[582] ?? DecodeString(582, 16683, 26);
-
-		public static string GetText583() => Cache[583] ?? DecodeString(583, 16709, 26);
-
-		public static string GetText584() => Cache[584] ?? DecodeString(584, 16735, 26);
-
-		public static string GetText585() => Cache[585] ?? DecodeString(585, 16761, 26);
-
-		public static string GetText586() => Cache[586] ?? DecodeString(586, 16787, 26);
-
 		public static string GetText587() => Cache[587] ?? DecodeString(587, 16813, 26);
 
 		public static string GetText588() => Cache[588] ?? DecodeString(588, 16839, 26);
@@ -1379,14 +1153,6 @@ namespace Localization
 		public static string GetText646() => Cache[646] ?? DecodeString(646, 18347, 26);
 
 		public static string GetText647() => Cache[647] ?? DecodeString(647, 18373, 26);
-
-		public static string GetText648() => Cache[648] ?? DecodeString(648, 18399, 26);
-
-		public static string GetText649() => Cache[649] ?? DecodeString(649, 18425, 26);
-
-		public static string GetText650() => Cache[650] ?? DecodeString(650, 18451, 26);
-
-		public static string GetText651() => Cache[651] ?? DecodeString(651, 18477, 26);
 
 		public static string GetText652() => Cache[652] ?? DecodeString(652, 18503, 26);
 
