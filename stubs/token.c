@@ -8,6 +8,8 @@
  *   pin      the user PIN
  *   tries    PIN tries left, kept by this library (no file: all of MAX_TRIES)
  *   serial   the serial number (up to 16 characters)
+ *   expired  present while the PIN has expired: a right PIN logs in with CKR_PIN_EXPIRED, and
+ *            C_SetPIN removes it
  *   *.der    certificate objects (class, certificate type, value, label = file name less .der);
  *            their sizes are the token's used memory
  */
@@ -33,6 +35,7 @@ typedef struct { CK_ULONG type; void *pValue; CK_ULONG ulValueLen; } CK_ATTRIBUT
 #define CKR_OPERATION_NOT_INITIALIZED 0x091
 #define CKR_PIN_INCORRECT 0x0A0
 #define CKR_PIN_LEN_RANGE 0x0A2
+#define CKR_PIN_EXPIRED 0x0A3
 #define CKR_PIN_LOCKED 0x0A4
 #define CKR_SESSION_COUNT 0x0B1
 #define CKR_SESSION_HANDLE_INVALID 0x0B3
@@ -300,7 +303,10 @@ CK_RV C_Login(CK_ULONG handle, CK_ULONG user, const unsigned char *pin, CK_ULONG
     if (logged_in) return CKR_USER_ALREADY_LOGGED_IN;
     CK_RV rv = check_pin(pin, len);
     if (rv == CKR_OK) logged_in = 1;
-    return rv;
+    long size = 0;
+    unsigned char *expired = read_file("expired", &size);
+    free(expired);
+    return rv == CKR_OK && expired ? CKR_PIN_EXPIRED : rv;
 }
 
 CK_RV C_Logout(CK_ULONG handle)
@@ -322,6 +328,9 @@ CK_RV C_SetPIN(CK_ULONG handle, const unsigned char *oldPin, CK_ULONG oldLen, co
     if (rv != CKR_OK) return rv;
     if (newLen < MIN_PIN || newLen > MAX_PIN) return CKR_PIN_LEN_RANGE;
     write_file("pin", newPin, newLen);
+    char path[4096];
+    snprintf(path, sizeof path, "%s/expired", token_dir());
+    remove(path);
     return CKR_OK;
 }
 
