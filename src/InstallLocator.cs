@@ -40,12 +40,12 @@ internal static class InstallLocator
     }
 
     /// <summary>
-    /// Compares the found registry value, not the version, with a fixed string.
+    /// Compares the found version with a fixed string.
     /// </summary>
     public static bool IsTargetInstalled()
     {
-        var (bulundu, yol, _) = FindRegistryInstall();
-        return bulundu && ValuesMatch(yol, StringTable.GetText255());
+        var (bulundu, _, surum) = FindRegistryInstall();
+        return bulundu && ValuesMatch(surum, StringTable.GetText255());
     }
 
     private static bool ValuesMatch(string mevcut, string hedef)
@@ -110,8 +110,8 @@ internal static class InstallLocator
             });
             if (surec is null) return false;
             // Waits at most 8 seconds. A process that is still running is treated as failed, and
-            // it is not killed.
-            surec.WaitForExit(8000);
+            // it is killed.
+            if (!surec.WaitForExit(8000)) surec.Kill();
             return surec.HasExited && surec.ExitCode == 0;
         }
         catch

@@ -80,8 +80,8 @@ namespace Activation
         private static readonly string[] AllowedOrigins = { StringTable.GetText12(), StringTable.GetText360() };
 
         /// <summary>
-        /// Serves one request per connection. Only the bytes of the first read are parsed, up to
-        /// 8192, so headers or a body beyond that read are not seen.
+        /// Serves one request per connection. The headers must come in the first read; the body is
+        /// read on until the length they give has arrived. Bytes beyond 8192 are not seen.
         /// </summary>
         private async Task HandleClientAsync(TcpClient client)
         {
@@ -93,6 +93,13 @@ namespace Activation
             int read = await stream.ReadAsync(buffer, 0, buffer.Length);
             if (read <= 0) return;
             string req = Encoding.UTF8.GetString(buffer, 0, read);
+            while (read < buffer.Length && read < ExpectedLength(req))
+            {
+                int more = await stream.ReadAsync(buffer, read, buffer.Length - read);
+                if (more <= 0) break;
+                read += more;
+                req = Encoding.UTF8.GetString(buffer, 0, read);
+            }
 
             // Request line + headers ayrı
             string[] lines = req.Split(new[] { StringTable.GetText652() }, StringSplitOptions.None);
@@ -163,6 +170,22 @@ namespace Activation
             // Handler results are always sent as 200. Success or failure is carried inside the
             // body.
             await WriteResponseAsync(stream, 200, response, origin);
+        }
+
+        /// <summary>
+        /// Bytes of the headers, their terminator and the body length that they give; 0 while the
+        /// headers have not ended or give no length.
+        /// </summary>
+        private static int ExpectedLength(string req)
+        {
+            int headerEnd = req.IndexOf(StringTable.GetText656(), StringComparison.Ordinal);
+            if (headerEnd < 0) return 0;
+            foreach (string h in req.Substring(0, headerEnd).Split(new[] { StringTable.GetText652() }, StringSplitOptions.None))
+            {
+                if (h.StartsWith(StringTable.GetText673(), StringComparison.OrdinalIgnoreCase) && int.TryParse(h.Substring(StringTable.GetText673().Length).Trim(), out int length))
+                    return Encoding.UTF8.GetByteCount(req.Substring(0, headerEnd + 4)) + length;
+            }
+            return 0;
         }
 
         /// <summary>

@@ -383,7 +383,7 @@ internal static class DetailsDialog
     /// <summary>Ortadan açılan, gövdesi kopyalanabilir sertifika bilgi ekranı.</summary>
     private static void Goster(TokenReader.CertificateInfo report)
     {
-        var form = new Form
+        using var form = new Form
         {
             AutoScaleMode = AutoScaleMode.Dpi,
             Text = StringTable.GetText190(),
@@ -454,7 +454,7 @@ internal static class DetailsDialog
         form.Controls.Add(icerik);
         form.Controls.Add(alt);
         form.Controls.Add(band);
-        // This screen is modal and blocks the caller until it is closed.
+        // This screen is modal and blocks the caller until it is closed, then is disposed.
         form.ShowDialog();
     }
 }

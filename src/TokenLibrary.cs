@@ -136,14 +136,14 @@ namespace Activation
         bool initialized = false;
         try
         {
-          switch (TokenLibrary.InitializeLibrary(IntPtr.Zero))
+          uint initResult = TokenLibrary.InitializeLibrary(IntPtr.Zero);
+          switch (initResult)
           {
             case 0:
-            // 401 (CKR_CRYPTOKI_ALREADY_INITIALIZED) is treated as success. It still sets
-            // initialized, so the finally block finalizes the library even if another caller set
-            // it up.
+            // 401 (CKR_CRYPTOKI_ALREADY_INITIALIZED) is treated as success. It leaves initialized
+            // unset, so the library stays up for the caller that set it up.
             case 401:
-              initialized = true;
+              initialized = initResult == 0;
               uint slotCount = 0;
               // The first call, with a null buffer, only asks for the count. Zero slots means no
               // token is inserted.
@@ -194,8 +194,8 @@ namespace Activation
         }
         finally
         {
-          // Finalize runs only after initialization succeeded, including on every early return.
-          // Its errors are swallowed so they cannot replace the result.
+          // Finalize runs only after this call initialized the library, including on every early
+          // return. Its errors are swallowed so they cannot replace the result.
           if (initialized)
           {
             try

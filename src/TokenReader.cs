@@ -93,10 +93,10 @@ namespace Activation
                 {
                     uint rv = C_Initialize(IntPtr.Zero);
                     // CKR_CRYPTOKI_ALREADY_INITIALIZED is accepted so that reading still works
-                    // when the module is already initialized. In that case C_Finalize still runs
-                    // at the end.
+                    // when the module is already initialized. In that case C_Finalize is left to
+                    // whoever initialized it.
                     if (rv != CKR_OK && rv != CKR_CRYPTOKI_ALREADY_INITIALIZED) return result;
-                    sessionOpen = true;
+                    sessionOpen = rv == CKR_OK;
 
                     // --- Slot sayısı
                     uint slotCount = 0;
@@ -106,17 +106,16 @@ namespace Activation
 
                     // --- Slot ID'leri
                     uint[] slots = new uint[slotCount];
-                    // The second call can lower slotCount, but the whole array is still walked.
-                    // Any trailing entries stay 0 and are tried as slot 0.
+                    // The second call can lower slotCount, so only that many entries are walked.
                     if (C_GetSlotList(true, slots, ref slotCount) != CKR_OK) return result;
 
-                    foreach (uint slotId in slots)
+                    foreach (uint slotId in slots.Take((int)slotCount))
                         if (ReadOneSlot(slotId, result)) loggedIn = true;
                 }
                 catch { }
                 finally
                 {
-                    // Finalize runs only after a successful Initialize. Exceptions from it are
+                    // Finalize runs only after this call's own Initialize. Exceptions from it are
                     // swallowed so that the certificates already collected are still returned.
                     if (sessionOpen) { try { C_Finalize(IntPtr.Zero); } catch { } }
                 }

@@ -67,7 +67,7 @@ namespace Activation
         private const uint CKR_OK = 0u;
         /// <summary>
         /// An already-initialized library counts as success, so the shared library state can be
-        /// reused instead of failing.
+        /// reused instead of failing; it is then left initialized for whoever set it up.
         /// </summary>
         private const uint CK_RV_ALREADY_INITIALIZED = 0x191u;
         /// <summary>
@@ -196,7 +196,7 @@ namespace Activation
                 try
                 {
                     // Returns inside try still run the finally block, which finalizes the library
-                    // once libInitialized is set.
+                    // once libInitialized is set, that is when this call initialized it.
                     uint initRv = C_Initialize(IntPtr.Zero);
                     if (initRv != CKR_OK && initRv != CK_RV_ALREADY_INITIALIZED)
                     {
@@ -205,7 +205,7 @@ namespace Activation
                             StringTable.GetText198(),
                             ksm);
                     }
-                    libInitialized = true;
+                    libInitialized = initRv == CKR_OK;
 
                     // Token takılı slotları al
                     uint slotSayisi = 0;
@@ -388,7 +388,7 @@ namespace Activation
                             PinStatus.Unavailable,
                             StringTable.GetText198());
                     }
-                    libInitialized = true;
+                    libInitialized = initRv == CKR_OK;
 
                     uint slotSayisi = 0;
                     rv = C_GetSlotList(tokenPresent: true, pSlotList: IntPtr.Zero, ref slotSayisi);
@@ -424,10 +424,10 @@ namespace Activation
                     sessionOpened = true;
                     hSession = sessHandle;
 
-                    // The old PIN is checked by login first; only if that succeeds is C_SetPIN
-                    // called, which uses the old PIN again.
+                    // The old PIN is checked by login first; only if that succeeds, or reports the
+                    // PIN expired, is C_SetPIN called, which uses the old PIN again.
                     uint loginRv = C_Login(hSession, TARAYICI_USER, oldBytes, (uint)oldBytes.Length);
-                    if (loginRv == CKR_OK || loginRv == CKR_USER_ALREADY_LOGGED_IN)
+                    if (loginRv == CKR_OK || loginRv == CKR_USER_ALREADY_LOGGED_IN || loginRv == CKR_PIN_EXPIRED)
                     {
                         rv = C_SetPIN(hSession, oldBytes, (uint)oldBytes.Length, newBytes, (uint)newBytes.Length);
                         try { C_Logout(hSession); } catch { }

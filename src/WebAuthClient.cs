@@ -77,9 +77,9 @@ internal static class WebAuthClient
     {
         try
         {
-            // The JSON body is built by concatenation, so quotes or backslashes in the username or
-            // password are not escaped.
-            var requestBody = StringTable.GetText544() + username + StringTable.GetText545() + password + StringTable.GetText546();
+            // The JSON body is built by concatenation; the username and password are JSON-escaped,
+            // so quotes or backslashes in them stay inside their fields.
+            var requestBody = StringTable.GetText544() + JsonEncodedText.Encode(username) + StringTable.GetText545() + JsonEncodedText.Encode(password) + StringTable.GetText546();
             var content = new StringContent(requestBody, Encoding.UTF8, StringTable.GetText547());
             var baseAddress = GetBaseAddress(settings);
             var response = await client.PostAsync(baseAddress + StringTable.GetText548(), content);

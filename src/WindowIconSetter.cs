@@ -50,7 +50,8 @@ namespace Activation
       try
       {
         // Each icon is decoded from a separate stream at its own size. The handles stay valid only
-        // inside these using blocks, so the loop must finish within them.
+        // inside these using blocks, so the blocks last until the process, whose windows keep
+        // using the icons, exits.
         using (Icon smallIcon = new Icon((Stream) new MemoryStream(iconData), 16, 16))
         using (Icon largeIcon = new Icon((Stream) new MemoryStream(iconData), 48, 48))
         {
@@ -86,6 +87,7 @@ namespace Activation
             // first window is caught quickly.
             await Task.Delay(appliedCount > 0 ? 400 : 250);
           }
+          await Task.Run(process.WaitForExit);
         }
       }
       catch

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Localization;
 using static Activation.TokenService;
 
@@ -75,6 +76,10 @@ public class TokenTests
         Assert.Equal(PinStatus.Success, ChangePin(StandIns.Pin, "5678").Status);
         Assert.Equal(OpenStatus.Success, OpenToken("5678").Status);
         Assert.Equal(OpenStatus.EmptyInput, OpenToken(StandIns.Pin).Status);
+
+        // An expired PIN is renewed with the old one.
+        File.WriteAllText(Path.Combine(StandIns.Token(), "expired"), "");
+        Assert.Equal(PinStatus.Success, ChangePin(StandIns.Pin, "5678").Status);
     }
 
     [Fact]
@@ -99,6 +104,18 @@ public class TokenTests
         Assert.Same(list[0], TokenReader.FindByKey(list, "10000000146"));
         Assert.Null(TokenReader.FindByKey(list, " 10000000146"));
         Assert.Contains(list[0].PersonalNumber, TokenReader.FormatCertificateDetails(list[0]));
+
+        // A module that another part of the process initialized is still initialized after reads.
+        object Call(string name) => typeof(TokenReader).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { IntPtr.Zero });
+        Assert.Equal(0u, Call("C_Initialize"));
+        try
+        {
+            TokenReader.ReadCertificates(out _);
+            TokenLibrary.ReadTokenInfo();
+            OpenToken(StandIns.Pin);
+            Assert.Equal(0x191u, Call("C_Initialize"));
+        }
+        finally { Call("C_Finalize"); }
     }
 
     [Fact]
