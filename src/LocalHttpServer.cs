@@ -253,17 +253,17 @@ namespace Activation
             // closing brace comes last.
             StringBuilder sb = new StringBuilder(StringTable.GetText331() + ExpiryNotice.GetAppVersion() + StringTable.GetText135());
             sb.Append(StringTable.GetText332()).Append(st.IsAvailable() ? StringTable.GetText334() : StringTable.GetText333());
-            // Flag and level fields appear only when the token is loaded. The level pair appears
-            // only when it is valid.
+            // Flag and PIN length fields appear only when the token is loaded. The PIN length pair
+            // appears only when it is valid.
             if (st.IsAvailable())
             {
-                sb.Append(StringTable.GetText335()).Append(st.HasFlagBit18() ? StringTable.GetText334() : StringTable.GetText333());
-                sb.Append(StringTable.GetText336()).Append(st.HasFlagBit17() ? StringTable.GetText334() : StringTable.GetText333());
-                sb.Append(StringTable.GetText337()).Append(st.HasFlagBit16() ? StringTable.GetText334() : StringTable.GetText333());
-                if (st.IsLevelValid())
+                sb.Append(StringTable.GetText335()).Append(st.IsUserPinLocked() ? StringTable.GetText334() : StringTable.GetText333());
+                sb.Append(StringTable.GetText336()).Append(st.IsUserPinFinalTry() ? StringTable.GetText334() : StringTable.GetText333());
+                sb.Append(StringTable.GetText337()).Append(st.IsUserPinCountLow() ? StringTable.GetText334() : StringTable.GetText333());
+                if (st.IsPinLengthRangeValid())
                 {
-                    sb.Append(StringTable.GetText338()).Append(st.MinimumLevel());
-                    sb.Append(StringTable.GetText339()).Append(st.CurrentLevel());
+                    sb.Append(StringTable.GetText338()).Append(st.MinPinLength());
+                    sb.Append(StringTable.GetText339()).Append(st.MaxPinLength());
                 }
             }
 
@@ -324,8 +324,8 @@ namespace Activation
             // The token may be null or not loaded. In either case the flag fields are omitted.
             if (token != null && token.IsAvailable())
             {
-                sb.Append(StringTable.GetText335()).Append(token.HasFlagBit18() ? StringTable.GetText334() : StringTable.GetText333());
-                sb.Append(StringTable.GetText336()).Append(token.HasFlagBit17() ? StringTable.GetText334() : StringTable.GetText333());
+                sb.Append(StringTable.GetText335()).Append(token.IsUserPinLocked() ? StringTable.GetText334() : StringTable.GetText333());
+                sb.Append(StringTable.GetText336()).Append(token.IsUserPinFinalTry() ? StringTable.GetText334() : StringTable.GetText333());
             }
             sb.Append('}');
             return sb.ToString();

@@ -142,10 +142,10 @@ internal static class ReportTools
             sb.AppendLine(StringTable.GetText619()
                 + (token.SerialNumber() == StringTable.GetText0() ? StringTable.GetText591() : token.SerialNumber()));
             sb.AppendLine(StringTable.GetText620() + token.UsedMemory().ToString() + StringTable.GetText621());
-            sb.AppendLine(StringTable.GetText622() + YesNo(token.HasFlagBit18()));
-            if (token.HasFlagBit17())
+            sb.AppendLine(StringTable.GetText622() + YesNo(token.IsUserPinLocked()));
+            if (token.IsUserPinFinalTry())
                 sb.AppendLine(StringTable.GetText623());
-            if (token.HasFlagBit16())
+            if (token.IsUserPinCountLow())
                 sb.AppendLine(StringTable.GetText624());
         }
 

@@ -18,9 +18,9 @@ namespace Activation
   public static class TokenLibrary
   {
     private const uint Success = 0;
-    private const uint FlagBit16 = 65536 /*0x010000*/;
-    private const uint FlagBit17 = 131072 /*0x020000*/;
-    private const uint FlagBit18 = 262144 /*0x040000*/;
+    private const uint UserPinCountLow = 0x010000;
+    private const uint UserPinFinalTry = 0x020000;
+    private const uint UserPinLocked = 0x040000;
     private const string LibraryName = "akisp11";
     private static bool libraryLoaded = false;
     /// <summary>
@@ -164,21 +164,21 @@ namespace Activation
                 if (TokenLibrary.GetTokenInfo(slots[0], buffer) != 0U)
                   return TokenLibrary.UnavailableToken;
                 // These offsets assume a 4-byte CK_ULONG layout. The 16-byte serial starts at 80
-                // after the 32+32+16 bytes of text fields, flags are at 96, and the four counters
-                // are at 116, 120, 124 and 128.
+                // after the 32+32+16 bytes of text fields, flags are at 96, the maximum and minimum
+                // PIN lengths at 116 and 120, and the total and free memory at 124 and 128.
                 byte[] data = new byte[160 /*0xA0*/];
                 Marshal.Copy(buffer, data, 0, 160 /*0xA0*/);
                 string serial = Encoding.ASCII.GetString(data, 80 /*0x50*/, 16 /*0x10*/).Trim();
                 uint flags = BitConverter.ToUInt32(data, 96 /*0x60*/);
-                uint currentLevel = BitConverter.ToUInt32(data, 116);
-                uint minimumLevel = BitConverter.ToUInt32(data, 120);
+                uint maxPinLength = BitConverter.ToUInt32(data, 116);
+                uint minPinLength = BitConverter.ToUInt32(data, 120);
                 uint totalMemory = BitConverter.ToUInt32(data, 124);
                 uint freeMemory = BitConverter.ToUInt32(data, 128 /*0x80*/);
                 // This rejects nonsense memory figures so the subtraction below cannot wrap
                 // around. For example, total 32000 and free 20000 give 12000 used.
                 if (totalMemory == 0U || freeMemory > totalMemory)
                   return TokenLibrary.UnavailableToken;
-                return new TokenLibrary.TokenInfo(true, serial, totalMemory - freeMemory, flags, minimumLevel, currentLevel);
+                return new TokenLibrary.TokenInfo(true, serial, totalMemory - freeMemory, flags, minPinLength, maxPinLength);
               }
               finally
               {
@@ -238,17 +238,17 @@ namespace Activation
       private string serialNumber;
       private uint usedMemory;
       private uint flags;
-      private uint minimumLevel;
-      private uint currentLevel;
+      private uint minPinLength;
+      private uint maxPinLength;
 
-      public TokenInfo(bool isAvailable, string serialNumber, uint usedMemory, uint flags, uint minimumLevel = 0, uint currentLevel = 0)
+      public TokenInfo(bool isAvailable, string serialNumber, uint usedMemory, uint flags, uint minPinLength = 0, uint maxPinLength = 0)
       {
         this.isAvailable = isAvailable;
         this.serialNumber = serialNumber;
         this.usedMemory = usedMemory;
         this.flags = flags;
-        this.minimumLevel = minimumLevel;
-        this.currentLevel = currentLevel;
+        this.minPinLength = minPinLength;
+        this.maxPinLength = maxPinLength;
       }
 
       protected virtual System.Type EqualityType => typeof (TokenLibrary.TokenInfo);
@@ -269,25 +269,25 @@ namespace Activation
 
       public void SetFlags(uint value) => this.flags = value;
 
-      public uint MinimumLevel() => this.minimumLevel;
+      public uint MinPinLength() => this.minPinLength;
 
-      public void SetMinimumLevel(uint value) => this.minimumLevel = value;
+      public void SetMinPinLength(uint value) => this.minPinLength = value;
 
-      public uint CurrentLevel() => this.currentLevel;
+      public uint MaxPinLength() => this.maxPinLength;
 
-      public void SetCurrentLevel(uint value) => this.currentLevel = value;
+      public void SetMaxPinLength(uint value) => this.maxPinLength = value;
 
-      public bool HasFlagBit18() => ((int) this.Flags() & 262144 /*0x040000*/) != 0;
+      public bool IsUserPinLocked() => (this.Flags() & TokenLibrary.UserPinLocked) != 0U;
 
-      public bool HasFlagBit17() => ((int) this.Flags() & 131072 /*0x020000*/) != 0;
+      public bool IsUserPinFinalTry() => (this.Flags() & TokenLibrary.UserPinFinalTry) != 0U;
 
-      public bool HasFlagBit16() => ((int) this.Flags() & 65536 /*0x010000*/) != 0;
+      public bool IsUserPinCountLow() => (this.Flags() & TokenLibrary.UserPinCountLow) != 0U;
 
       /// <summary>
-      /// The current level must lie between the minimum and 64, inclusive. A minimum of 0 always
-      /// fails.
+      /// The maximum PIN length must lie between the minimum and 64, inclusive. A minimum of 0
+      /// always fails.
       /// </summary>
-      public bool IsLevelValid() => this.MinimumLevel() > 0U && this.CurrentLevel() >= this.MinimumLevel() && this.CurrentLevel() <= 64U;
+      public bool IsPinLengthRangeValid() => this.MinPinLength() > 0U && this.MaxPinLength() >= this.MinPinLength() && this.MaxPinLength() <= 64U;
 
       public override string ToString()
       {
@@ -312,17 +312,17 @@ namespace Activation
         builder.Append(StringTable.GetText568());
         builder.Append(this.Flags().ToString());
         builder.Append(StringTable.GetText569());
-        builder.Append(this.MinimumLevel().ToString());
+        builder.Append(this.MinPinLength().ToString());
         builder.Append(StringTable.GetText570());
-        builder.Append(this.CurrentLevel().ToString());
+        builder.Append(this.MaxPinLength().ToString());
         builder.Append(StringTable.GetText571());
-        builder.Append(this.HasFlagBit18().ToString());
+        builder.Append(this.IsUserPinLocked().ToString());
         builder.Append(StringTable.GetText572());
-        builder.Append(this.HasFlagBit17().ToString());
+        builder.Append(this.IsUserPinFinalTry().ToString());
         builder.Append(StringTable.GetText573());
-        builder.Append(this.HasFlagBit16().ToString());
+        builder.Append(this.IsUserPinCountLow().ToString());
         builder.Append(StringTable.GetText574());
-        builder.Append(this.IsLevelValid().ToString());
+        builder.Append(this.IsPinLengthRangeValid().ToString());
         return true;
       }
 
@@ -336,7 +336,7 @@ namespace Activation
       public override int GetHashCode()
       {
         // The hash mixes the same fields that Equals compares, so equal instances hash alike.
-        return (((((EqualityComparer<System.Type>.Default.GetHashCode(this.EqualityType) * -1521134295 + EqualityComparer<bool>.Default.GetHashCode(this.isAvailable)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.serialNumber)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.usedMemory)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.flags)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.minimumLevel)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.currentLevel);
+        return (((((EqualityComparer<System.Type>.Default.GetHashCode(this.EqualityType) * -1521134295 + EqualityComparer<bool>.Default.GetHashCode(this.isAvailable)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.serialNumber)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.usedMemory)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.flags)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.minPinLength)) * -1521134295 + EqualityComparer<uint>.Default.GetHashCode(this.maxPinLength);
       }
 
       public override bool Equals(object obj)
@@ -346,7 +346,7 @@ namespace Activation
 
       public virtual bool Equals(TokenLibrary.TokenInfo other)
       {
-        return (object) this == (object) other || (object) other != null && this.EqualityType == other.EqualityType && EqualityComparer<bool>.Default.Equals(this.isAvailable, other.isAvailable) && EqualityComparer<string>.Default.Equals(this.serialNumber, other.serialNumber) && EqualityComparer<uint>.Default.Equals(this.usedMemory, other.usedMemory) && EqualityComparer<uint>.Default.Equals(this.flags, other.flags) && EqualityComparer<uint>.Default.Equals(this.minimumLevel, other.minimumLevel) && EqualityComparer<uint>.Default.Equals(this.currentLevel, other.currentLevel);
+        return (object) this == (object) other || (object) other != null && this.EqualityType == other.EqualityType && EqualityComparer<bool>.Default.Equals(this.isAvailable, other.isAvailable) && EqualityComparer<string>.Default.Equals(this.serialNumber, other.serialNumber) && EqualityComparer<uint>.Default.Equals(this.usedMemory, other.usedMemory) && EqualityComparer<uint>.Default.Equals(this.flags, other.flags) && EqualityComparer<uint>.Default.Equals(this.minPinLength, other.minPinLength) && EqualityComparer<uint>.Default.Equals(this.maxPinLength, other.maxPinLength);
       }
 
       public virtual TokenLibrary.TokenInfo Clone() => new TokenLibrary.TokenInfo(this);
@@ -357,18 +357,18 @@ namespace Activation
         this.serialNumber = original.serialNumber;
         this.usedMemory = original.usedMemory;
         this.flags = original.flags;
-        this.minimumLevel = original.minimumLevel;
-        this.currentLevel = original.currentLevel;
+        this.minPinLength = original.minPinLength;
+        this.maxPinLength = original.maxPinLength;
       }
 
-      public void Deconstruct(out bool isAvailable, out string serialNumber, out uint usedMemory, out uint flags, out uint minimumLevel, out uint currentLevel)
+      public void Deconstruct(out bool isAvailable, out string serialNumber, out uint usedMemory, out uint flags, out uint minPinLength, out uint maxPinLength)
       {
         isAvailable = this.IsAvailable();
         serialNumber = this.SerialNumber();
         usedMemory = this.UsedMemory();
         flags = this.Flags();
-        minimumLevel = this.MinimumLevel();
-        currentLevel = this.CurrentLevel();
+        minPinLength = this.MinPinLength();
+        maxPinLength = this.MaxPinLength();
       }
     }
 

@@ -157,7 +157,7 @@ namespace Activation
 
             // The token is reported as locked from its flags alone, without spending a login
             // attempt.
-            if (ksm.HasFlagBit18())
+            if (ksm.IsUserPinLocked())
             {
                 return new OpenResult(
                     OpenStatus.Locked,
@@ -348,7 +348,7 @@ namespace Activation
                     StringTable.GetText195());
             }
 
-            if (ksm.HasFlagBit18())
+            if (ksm.IsUserPinLocked())
             {
                 return new PinResult(
                     PinStatus.Locked,
@@ -493,7 +493,7 @@ namespace Activation
         /// </summary>
         private static string _yanlisPinMesaji(TokenLibrary.TokenInfo ksm)
         {
-            if (ksm.IsAvailable() && ksm.HasFlagBit18())
+            if (ksm.IsAvailable() && ksm.IsUserPinLocked())
                 return StringTable.GetText214();
             return StringTable.GetText215();
         }

@@ -70,7 +70,7 @@ public class TrayContext : ApplicationContext
             ToastForm.Show2(ToastForm.FromSimpleReport(TokenReader.ReadCertificates().LastOrDefault()));
         }
 
-        if (simdiki.HasFlagBit18() && !onceki.HasFlagBit18())
+        if (simdiki.IsUserPinLocked() && !onceki.IsUserPinLocked())
             ToastForm.Show2(ToastForm.FromSecondaryAction(KurulumuAc));
         onceki = simdiki;
     }

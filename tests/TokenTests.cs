@@ -14,15 +14,15 @@ public class TokenTests
         Assert.True(token.IsAvailable());
         Assert.Equal(StandIns.Serial, token.SerialNumber());
         Assert.Equal((uint)new FileInfo(Path.Combine(folder, "cert0.der")).Length, token.UsedMemory());
-        Assert.False(token.HasFlagBit18());
-        Assert.True(token.IsLevelValid());
+        Assert.False(token.IsUserPinLocked());
+        Assert.True(token.IsPinLengthRangeValid());
 
         StandIns.RemoveToken();
         Assert.Same(TokenLibrary.UnavailableToken, TokenLibrary.ReadTokenInfo());
     }
 
     [Fact]
-    public void CompareTokens_IsTokenValid_AndIsLevelValid_KeepTheirBounds()
+    public void CompareTokens_IsTokenValid_AndIsPinLengthRangeValid_KeepTheirBounds()
     {
         TokenLibrary.TokenInfo Used(uint used) => new(true, StandIns.Serial, used, 0);
         Assert.Equal(TokenLibrary.TokenStatus.Current, TokenLibrary.CompareTokens(Used(5000), Used(5500)));
@@ -34,10 +34,10 @@ public class TokenTests
         Assert.True(TokenLibrary.IsTokenValid(Used(4500)));
         Assert.False(TokenLibrary.IsTokenValid(new TokenLibrary.TokenInfo(false, StandIns.Serial, 9000, 0)));
 
-        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 0, 8).IsLevelValid());
-        Assert.True(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 64).IsLevelValid());
-        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 65).IsLevelValid());
-        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 3).IsLevelValid());
+        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 0, 8).IsPinLengthRangeValid());
+        Assert.True(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 64).IsPinLengthRangeValid());
+        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 65).IsPinLengthRangeValid());
+        Assert.False(new TokenLibrary.TokenInfo(true, StandIns.Serial, 0, 0, 4, 3).IsPinLengthRangeValid());
     }
 
     [Fact]
@@ -49,10 +49,10 @@ public class TokenTests
 
         var wrong = OpenToken("9999");
         Assert.Equal(OpenStatus.EmptyInput, wrong.Status);
-        Assert.True(wrong.Token.HasFlagBit16());
+        Assert.True(wrong.Token.IsUserPinCountLow());
         OpenToken("9999");
         var last = OpenToken("9999");
-        Assert.True(last.Token.HasFlagBit18());
+        Assert.True(last.Token.IsUserPinLocked());
         Assert.Equal(StringTable.GetText214(), last.Message);
         Assert.Equal(OpenStatus.Locked, OpenToken(StandIns.Pin).Status);
         Assert.Equal(PinStatus.Locked, ChangePin(StandIns.Pin, "5678").Status);
