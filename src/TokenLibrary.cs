@@ -78,25 +78,25 @@ namespace Activation
       TokenLibrary.LibraryResolver resolver = new TokenLibrary.LibraryResolver();
       if (TokenLibrary.libraryLoaded)
         return true;
-      string folderPath1 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-      string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
-      string[] strArray = new string[4]
+      string programFiles = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+      string programFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+      string[] installFolders = new string[4]
       {
-        Path.Combine(folderPath1, StringTable.GetText252()),
-        Path.Combine(folderPath2, StringTable.GetText252()),
-        Path.Combine(folderPath1, StringTable.GetText270()),
-        Path.Combine(folderPath2, StringTable.GetText270())
+        Path.Combine(programFiles, StringTable.GetText252()),
+        Path.Combine(programFilesX86, StringTable.GetText252()),
+        Path.Combine(programFiles, StringTable.GetText270()),
+        Path.Combine(programFilesX86, StringTable.GetText270())
       };
-      List<string> stringList = new List<string>()
+      List<string> candidates = new List<string>()
       {
         Path.Combine(Environment.SystemDirectory, StringTable.GetText271())
       };
-      foreach (string str in strArray)
+      foreach (string folder in installFolders)
       {
-        stringList.Add(Path.Combine(str, StringTable.GetText271()));
-        stringList.Add(Path.Combine(str, StringTable.GetText257(), StringTable.GetText271()));
+        candidates.Add(Path.Combine(folder, StringTable.GetText271()));
+        candidates.Add(Path.Combine(folder, StringTable.GetText257(), StringTable.GetText271()));
       }
-      foreach (string path in strArray)
+      foreach (string path in installFolders)
       {
         if (Directory.Exists(path))
         {
@@ -105,15 +105,14 @@ namespace Activation
             string searchPattern = StringTable.GetText271();
             // This scans whole subtrees. Access or IO errors in one folder are ignored so the
             // remaining folders are still searched.
-            stringList.AddRange((IEnumerable<string>) Directory.GetFiles(path, searchPattern, SearchOption.AllDirectories));
+            candidates.AddRange(Directory.GetFiles(path, searchPattern, SearchOption.AllDirectories));
           }
           catch
           {
           }
         }
       }
-      resolver.LibraryFile = stringList.FirstOrDefault<string>(
-              (Func<string, bool>) (candidate => File.Exists(candidate)));
+      resolver.LibraryFile = candidates.FirstOrDefault(candidate => File.Exists(candidate));
       // If no candidate exists, the flag stays false, so the next call searches the disk again.
       if (resolver.LibraryFile == null)
         return false;
@@ -139,41 +138,41 @@ namespace Activation
           uint initResult = TokenLibrary.InitializeLibrary(IntPtr.Zero);
           switch (initResult)
           {
-            case 0:
+            case TokenLibrary.Success:
             // 401 (CKR_CRYPTOKI_ALREADY_INITIALIZED) is treated as success. It leaves initialized
             // unset, so the library stays up for the caller that set it up.
             case 401:
-              initialized = initResult == 0;
+              initialized = initResult == TokenLibrary.Success;
               uint slotCount = 0;
               // The first call, with a null buffer, only asks for the count. Zero slots means no
               // token is inserted.
-              if (TokenLibrary.GetSlotList(true, IntPtr.Zero, ref slotCount) != 0U || slotCount == 0U)
+              if (TokenLibrary.GetSlotList(true, IntPtr.Zero, ref slotCount) != TokenLibrary.Success || slotCount == 0U)
                 return TokenLibrary.UnavailableToken;
-              uint[] slots = new uint[(int) slotCount];
+              uint[] slots = new uint[slotCount];
               // The count may change between the two calls. It is written back, but only slots[0]
               // is used.
-              if (TokenLibrary.GetSlotList(true, slots, ref slotCount) != 0U)
+              if (TokenLibrary.GetSlotList(true, slots, ref slotCount) != TokenLibrary.Success)
                 return TokenLibrary.UnavailableToken;
               // The 1024-byte buffer is larger than the CK_TOKEN_INFO structure, and it is zeroed
               // so unwritten bytes read as zero.
               IntPtr buffer = Marshal.AllocHGlobal(1024);
               try
               {
-                for (int index = 0; index < 1024 /*0x0400*/; ++index)
-                  Marshal.WriteByte(buffer, index, (byte) 0);
-                if (TokenLibrary.GetTokenInfo(slots[0], buffer) != 0U)
+                for (int index = 0; index < 1024; ++index)
+                  Marshal.WriteByte(buffer, index, 0);
+                if (TokenLibrary.GetTokenInfo(slots[0], buffer) != TokenLibrary.Success)
                   return TokenLibrary.UnavailableToken;
                 // These offsets assume a 4-byte CK_ULONG layout. The 16-byte serial starts at 80
                 // after the 32+32+16 bytes of text fields, flags are at 96, the maximum and minimum
                 // PIN lengths at 116 and 120, and the total and free memory at 124 and 128.
-                byte[] data = new byte[160 /*0xA0*/];
-                Marshal.Copy(buffer, data, 0, 160 /*0xA0*/);
-                string serial = Encoding.ASCII.GetString(data, 80 /*0x50*/, 16 /*0x10*/).Trim();
-                uint flags = BitConverter.ToUInt32(data, 96 /*0x60*/);
+                byte[] data = new byte[160];
+                Marshal.Copy(buffer, data, 0, 160);
+                string serial = Encoding.ASCII.GetString(data, 80, 16).Trim();
+                uint flags = BitConverter.ToUInt32(data, 96);
                 uint maxPinLength = BitConverter.ToUInt32(data, 116);
                 uint minPinLength = BitConverter.ToUInt32(data, 120);
                 uint totalMemory = BitConverter.ToUInt32(data, 124);
-                uint freeMemory = BitConverter.ToUInt32(data, 128 /*0x80*/);
+                uint freeMemory = BitConverter.ToUInt32(data, 128);
                 // This rejects nonsense memory figures so the subtraction below cannot wrap
                 // around. For example, total 32000 and free 20000 give 12000 used.
                 if (totalMemory == 0U || freeMemory > totalMemory)
@@ -217,7 +216,7 @@ namespace Activation
     /// </summary>
     public static TokenLibrary.TokenStatus CompareTokens(TokenLibrary.TokenInfo first, TokenLibrary.TokenInfo second)
     {
-      if (first == (TokenLibrary.TokenInfo) null || second == (TokenLibrary.TokenInfo) null || !first.IsAvailable() || !second.IsAvailable())
+      if (first == null || second == null || !first.IsAvailable() || !second.IsAvailable())
         return TokenLibrary.TokenStatus.Invalid;
       return second.UsedMemory() > first.UsedMemory() + 500U ? TokenLibrary.TokenStatus.Stale : TokenLibrary.TokenStatus.Current;
     }
@@ -226,7 +225,7 @@ namespace Activation
     /// Requires an available token with at least ValidityThreshold used. For example, 4499 fails
     /// and 4500 passes.
     /// </summary>
-    public static bool IsTokenValid(TokenLibrary.TokenInfo token) => token != (TokenLibrary.TokenInfo) null && token.IsAvailable() && token.UsedMemory() >= TokenLibrary.ValidityThreshold;
+    public static bool IsTokenValid(TokenLibrary.TokenInfo token) => token != null && token.IsAvailable() && token.UsedMemory() >= TokenLibrary.ValidityThreshold;
 
     /// <summary>
     /// This is a record-like value type. Equality covers all six fields plus EqualityType, so
