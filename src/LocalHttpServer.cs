@@ -333,11 +333,11 @@ namespace Activation
 
         private static async Task<string> GetCertificateAsync()
         {
-            var list = TokenReader.ReadCertificates(out var pinOk);
-            // With no certificates, the reply depends only on whether the PIN check passed.
+            var list = TokenReader.ReadCertificates(out var slotRead);
+            // With no certificates, the reply depends only on whether a slot could be read.
             if (list.Count == 0)
             {
-                return pinOk ? StringTable.GetText663() : StringTable.GetText662();
+                return slotRead ? StringTable.GetText663() : StringTable.GetText662();
             }
 
             // Only the first certificate in the list is reported.

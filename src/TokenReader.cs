@@ -75,20 +75,20 @@ namespace Activation
 
         /// <summary>
         /// Kartlı sertifikaları listeler.
-        /// En az bir slot okunabildiyse <paramref name="loggedIn"/> true döner.
+        /// En az bir slot okunabildiyse <paramref name="slotRead"/> true döner.
         /// </summary>
-        public static List<CertificateInfo> ReadCertificates(out bool loggedIn)
+        public static List<CertificateInfo> ReadCertificates(out bool slotRead)
         {
             // Initialize, the slot walk and Finalize all run under one shared lock. Without it,
             // one caller's C_Finalize could tear down the library while another caller is still
             // using it.
             lock (TokenLibrary.SyncRoot)
             {
-                loggedIn = false;
+                slotRead = false;
                 var result = new List<CertificateInfo>();
                 if (!TokenLibrary.TryLoadLibrary()) return result;
 
-                bool sessionOpen = false;
+                bool initialized = false;
                 try
                 {
                     uint rv = C_Initialize(IntPtr.Zero);
@@ -96,12 +96,12 @@ namespace Activation
                     // when the module is already initialized. In that case C_Finalize is left to
                     // whoever initialized it.
                     if (rv != CKR_OK && rv != CKR_CRYPTOKI_ALREADY_INITIALIZED) return result;
-                    sessionOpen = rv == CKR_OK;
+                    initialized = rv == CKR_OK;
 
                     // --- Slot sayısı
                     uint slotCount = 0;
                     // The first call passes a null list to get only the count. Zero slots with a
-                    // token means an empty result and loggedIn stays false.
+                    // token means an empty result and slotRead stays false.
                     if (C_GetSlotList(true, IntPtr.Zero, ref slotCount) != CKR_OK || slotCount == 0) return result;
 
                     // --- Slot ID'leri
@@ -110,14 +110,14 @@ namespace Activation
                     if (C_GetSlotList(true, slots, ref slotCount) != CKR_OK) return result;
 
                     foreach (uint slotId in slots.Take((int)slotCount))
-                        if (ReadOneSlot(slotId, result)) loggedIn = true;
+                        if (ReadOneSlot(slotId, result)) slotRead = true;
                 }
                 catch { }
                 finally
                 {
                     // Finalize runs only after this call's own Initialize. Exceptions from it are
                     // swallowed so that the certificates already collected are still returned.
-                    if (sessionOpen) { try { C_Finalize(IntPtr.Zero); } catch { } }
+                    if (initialized) { try { C_Finalize(IntPtr.Zero); } catch { } }
                 }
                 return result;
             }
@@ -132,9 +132,6 @@ namespace Activation
             {
                 if (C_OpenSession(slotId, CKF_SERIAL_SESSION, IntPtr.Zero, IntPtr.Zero, out session) != CKR_OK) return false;
                 opened = true;
-                // This is never set to false. Any slot whose session opens reports true, even if
-                // it yields no certificates or the search fails partway.
-                bool loggedIn = true;
 
                 // FindObjectsInit template: [CLASS=CERT, CERTIFICATE_TYPE=X.509]
                 IntPtr tmpl = Marshal.AllocHGlobal(2 * AttributeSize);
@@ -159,7 +156,7 @@ namespace Activation
                             if (found == 0) break;
                             for (int i = 0; i < found && i < handleArr.Length; i++)
                                 handles.Add(handleArr[i]);
-                        } while ((long)found >= handleArr.Length);   // batch doluysa devam
+                        } while (found >= handleArr.Length);   // batch doluysa devam
                     }
                     finally { try { C_FindObjectsFinal(session); } catch { } }
                 }
@@ -172,7 +169,9 @@ namespace Activation
                     if (cert != null) result.Add(cert);
                 }
 
-                return loggedIn;
+                // Any slot whose session opens reports true, even if it yields no certificates or
+                // the search fails partway.
+                return true;
             }
             catch { return false; }
             finally

@@ -63,13 +63,13 @@ namespace Activation
         /// Read-write is needed only for C_SetPIN; OpenToken opens a read-only serial session.
         /// </summary>
         private const uint CKF_RW_SERIAL_SESSION = CKF_RW_SESSION | CKF_SERIAL_SESSION;
-        private const uint TARAYICI_USER = 1u;
+        private const uint CKU_USER = 1u;
         private const uint CKR_OK = 0u;
         /// <summary>
         /// An already-initialized library counts as success, so the shared library state can be
         /// reused instead of failing; it is then left initialized for whoever set it up.
         /// </summary>
-        private const uint CK_RV_ALREADY_INITIALIZED = 0x191u;
+        private const uint CKR_CRYPTOKI_ALREADY_INITIALIZED = 0x191u;
         /// <summary>
         /// Treated as a successful login in both methods, since the PIN was not rejected.
         /// </summary>
@@ -198,7 +198,7 @@ namespace Activation
                     // Returns inside try still run the finally block, which finalizes the library
                     // once libInitialized is set, that is when this call initialized it.
                     uint initRv = C_Initialize(IntPtr.Zero);
-                    if (initRv != CKR_OK && initRv != CK_RV_ALREADY_INITIALIZED)
+                    if (initRv != CKR_OK && initRv != CKR_CRYPTOKI_ALREADY_INITIALIZED)
                     {
                         return new OpenResult(
                             OpenStatus.NotInitialized,
@@ -250,7 +250,7 @@ namespace Activation
                     sessionOpened = true;
                     hSession = sessHandle;
 
-                    rv = C_Login(hSession, TARAYICI_USER, pinBayt, (uint)pinBayt.Length);
+                    rv = C_Login(hSession, CKU_USER, pinBayt, (uint)pinBayt.Length);
                     if (rv == CKR_OK || rv == CKR_USER_ALREADY_LOGGED_IN)
                     {
                         // Logout runs only after a successful login; its failure is ignored
@@ -382,7 +382,7 @@ namespace Activation
                 try
                 {
                     uint initRv = C_Initialize(IntPtr.Zero);
-                    if (initRv != CKR_OK && initRv != CK_RV_ALREADY_INITIALIZED)
+                    if (initRv != CKR_OK && initRv != CKR_CRYPTOKI_ALREADY_INITIALIZED)
                     {
                         return new PinResult(
                             PinStatus.Unavailable,
@@ -426,7 +426,7 @@ namespace Activation
 
                     // The old PIN is checked by login first; only if that succeeds, or reports the
                     // PIN expired, is C_SetPIN called, which uses the old PIN again.
-                    uint loginRv = C_Login(hSession, TARAYICI_USER, oldBytes, (uint)oldBytes.Length);
+                    uint loginRv = C_Login(hSession, CKU_USER, oldBytes, (uint)oldBytes.Length);
                     if (loginRv == CKR_OK || loginRv == CKR_USER_ALREADY_LOGGED_IN || loginRv == CKR_PIN_EXPIRED)
                     {
                         rv = C_SetPIN(hSession, oldBytes, (uint)oldBytes.Length, newBytes, (uint)newBytes.Length);
