@@ -55,17 +55,14 @@ namespace Activation
                 try
                 {
                     client = await _listener!.AcceptTcpClientAsync();
-                    // Copied into a local so each handler task keeps its own client rather than
-                    // the loop variable.
-                    var c = client;
                     // Each connection is served on its own task, so a slow client does not hold up
                     // the next accept. Handler errors are swallowed, and the client is always
                     // disposed.
                     _ = Task.Run(async () =>
                     {
-                        try { await HandleClientAsync(c); }
+                        try { await HandleClientAsync(client); }
                         catch { /* per-connection hataları atılır */ }
-                        finally { try { c.Dispose(); } catch { } }
+                        finally { try { client.Dispose(); } catch { } }
                     }, token);
                 }
                 catch
@@ -189,15 +186,14 @@ namespace Activation
         }
 
         /// <summary>
-        /// The contentType parameter receives the origin value from every caller. Its section of
-        /// headers is added only when that value is not the default.
+        /// The origin's section of headers is added only when the origin is not the default.
         /// </summary>
-        private static async Task WriteResponseAsync(NetworkStream stream, int statusCode, string body, string contentType, bool closeConnection = false)
+        private static async Task WriteResponseAsync(NetworkStream stream, int statusCode, string body, string origin, bool preflight = false)
         {
             // The length header is the UTF-8 byte count of the body, not its character count.
             byte[] payload = Encoding.UTF8.GetBytes(body);
             StringBuilder sb = new StringBuilder();
-            StringBuilder statusLine = sb.Append(StringTable.GetText667()).Append(statusCode);
+            sb.Append(StringTable.GetText667()).Append(statusCode);
             string reason;
             switch (statusCode)
             {
@@ -215,17 +211,17 @@ namespace Activation
                     break;
             }
             // The reason text goes on the same line as the status code and ends the status line.
-            statusLine.Append(reason).Append(StringTable.GetText652());
+            sb.Append(reason).Append(StringTable.GetText652());
             sb.Append(StringTable.GetText672());
             sb.Append(StringTable.GetText673()).Append(payload.Length).Append(StringTable.GetText652());
             sb.Append(StringTable.GetText674());
-            if (contentType != StringTable.GetText0())
+            if (origin != StringTable.GetText0())
             {
-                sb.Append(StringTable.GetText675()).Append(contentType).Append(StringTable.GetText652());
+                sb.Append(StringTable.GetText675()).Append(origin).Append(StringTable.GetText652());
                 sb.Append(StringTable.GetText676());
                 // Extra headers are written only for the preflight reply, and only when an origin
                 // is echoed.
-                if (closeConnection)
+                if (preflight)
                 {
                     sb.Append(StringTable.GetText677());
                     sb.Append(StringTable.GetText678());
@@ -272,14 +268,14 @@ namespace Activation
         }
 
         /// <summary>Token açma isteği.</summary>
-        private static string HandleOpen(string installIdJson)
+        private static string HandleOpen(string body)
         {
             string value = StringTable.GetText0();
             try
             {
                 // An empty or blank body is replaced with a default text so that Parse has input.
                 // Malformed JSON lands in the catch below.
-                using (JsonDocument doc = JsonDocument.Parse(string.IsNullOrWhiteSpace(installIdJson) ? StringTable.GetText340() : installIdJson))
+                using (JsonDocument doc = JsonDocument.Parse(string.IsNullOrWhiteSpace(body) ? StringTable.GetText340() : body))
                 {
                     JsonElement rootElement = doc.RootElement;
                     if (rootElement.TryGetProperty(StringTable.GetText341(), out var result) && result.ValueKind == JsonValueKind.String)
@@ -301,9 +297,9 @@ namespace Activation
                 return StringTable.GetText342();
             }
 
-            TokenService.OpenResult certification = TokenService.OpenToken(value, false);
+            TokenService.OpenResult openResult = TokenService.OpenToken(value, false);
             // Any status not listed falls to the last text.
-            string statusText = certification.Status switch
+            string statusText = openResult.Status switch
             {
                 TokenService.OpenStatus.Success => StringTable.GetText343(),
                 TokenService.OpenStatus.EmptyInput => StringTable.GetText344(),
@@ -314,13 +310,13 @@ namespace Activation
                 TokenService.OpenStatus.Closed => StringTable.GetText349(),
                 _ => StringTable.GetText350()
             };
-            TokenLibrary.TokenInfo token = certification.Token;
+            TokenLibrary.TokenInfo token = openResult.Token;
             StringBuilder sb = new StringBuilder(StringTable.GetText351());
-            sb.Append(certification.Status == TokenService.OpenStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
+            sb.Append(openResult.Status == TokenService.OpenStatus.Success ? StringTable.GetText334() : StringTable.GetText333());
             sb.Append(StringTable.GetText352()).Append(statusText).Append('"');
             // The message goes through JsonSerializer so quotes and control characters are
             // escaped. The status text is appended as-is.
-            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(certification.Message));
+            sb.Append(StringTable.GetText353()).Append(JsonSerializer.Serialize(openResult.Message));
             // The token may be null or not loaded. In either case the flag fields are omitted.
             if (token != null && token.IsAvailable())
             {
@@ -370,8 +366,6 @@ namespace Activation
                         oldPin = result.GetString() ?? StringTable.GetText0();
                     }
 
-                    // Reassigning the root is a no-op and just reads the same document again.
-                    rootElement = doc.RootElement;
                     if (rootElement.TryGetProperty(StringTable.GetText355(), out var result2) && result2.ValueKind == JsonValueKind.String)
                     {
                         newPin = result2.GetString() ?? StringTable.GetText0();
