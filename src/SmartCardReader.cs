@@ -18,7 +18,7 @@ namespace Activation
     private const uint ScopeSystem = 2;
     private const int NoTimeout = 0;
     private const uint StateUnaware = 0;
-    private const uint StatePresent = 32 /*0x20*/;
+    private const uint StatePresent = 0x20;
 
     [DllImport("winscard.dll", EntryPoint = "SCardEstablishContext", CharSet = CharSet.Unicode)]
     private static extern int EstablishContext(
@@ -47,74 +47,74 @@ namespace Activation
     /// <summary>
     /// Returns the names of all readers, or an empty list if the context or either list call fails.
     /// </summary>
-    public static System.Collections.Generic.List<string> GetReaderNames()
+    public static List<string> GetReaderNames()
     {
-      System.Collections.Generic.List<string> stringList = new System.Collections.Generic.List<string>();
+      List<string> readerNames = new List<string>();
       IntPtr context;
-      if (SmartCardReader.EstablishContext(2U, IntPtr.Zero, IntPtr.Zero, out context) != 0)
-        return stringList;
+      if (SmartCardReader.EstablishContext(SmartCardReader.ScopeSystem, IntPtr.Zero, IntPtr.Zero, out context) != 0)
+        return readerNames;
       try
       {
         int length = 0;
         // The first call, with a null buffer, returns the required length in characters, including
         // the double-null terminator of the multi-string.
-        if (SmartCardReader.ListReaders(context, (string) null, (char[]) null, ref length) != 0 || length <= 0)
-          return stringList;
+        if (SmartCardReader.ListReaders(context, null, null, ref length) != 0 || length <= 0)
+          return readerNames;
         char[] buffer = new char[length];
-        if (SmartCardReader.ListReaders(context, (string) null, buffer, ref length) != 0)
-          return stringList;
-        string str = new string(buffer, 0, length);
+        if (SmartCardReader.ListReaders(context, null, buffer, ref length) != 0)
+          return readerNames;
+        string multiString = new string(buffer, 0, length);
         // The buffer holds null-separated names ending in two nulls. RemoveEmptyEntries drops the
         // empty trailing pieces.
-        foreach (string input in str.Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries))
-          stringList.Add(input);
+        foreach (string name in multiString.Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries))
+          readerNames.Add(name);
       }
       finally
       {
         SmartCardReader.ReleaseContext(context);
       }
-      return stringList;
+      return readerNames;
     }
 
     /// <summary>
     /// Always returns one entry per reader name. When the status query fails, every reader is
     /// reported as having no card.
     /// </summary>
-    public static System.Collections.Generic.List<SmartCardReader.ReaderInfo> GetReaderInfos()
+    public static List<SmartCardReader.ReaderInfo> GetReaderInfos()
     {
-      System.Collections.Generic.List<SmartCardReader.ReaderInfo> readerList = new System.Collections.Generic.List<SmartCardReader.ReaderInfo>();
-      System.Collections.Generic.List<string> stringList = SmartCardReader.GetReaderNames();
-      if (stringList.Count == 0)
+      List<SmartCardReader.ReaderInfo> readerList = new List<SmartCardReader.ReaderInfo>();
+      List<string> readerNames = SmartCardReader.GetReaderNames();
+      if (readerNames.Count == 0)
         return readerList;
       IntPtr context;
-      if (SmartCardReader.EstablishContext(2U, IntPtr.Zero, IntPtr.Zero, out context) != 0)
+      if (SmartCardReader.EstablishContext(SmartCardReader.ScopeSystem, IntPtr.Zero, IntPtr.Zero, out context) != 0)
       {
-        foreach (string readerName in stringList)
+        foreach (string readerName in readerNames)
           readerList.Add(new SmartCardReader.ReaderInfo(readerName, false, StringTable.GetText0()));
         return readerList;
       }
-      IntPtr[] namePointers = new IntPtr[stringList.Count];
+      IntPtr[] namePointers = new IntPtr[readerNames.Count];
       try
       {
-        SmartCardReader.ReaderState[] states = new SmartCardReader.ReaderState[stringList.Count];
-        for (int index = 0; index < stringList.Count; ++index)
+        SmartCardReader.ReaderState[] states = new SmartCardReader.ReaderState[readerNames.Count];
+        for (int index = 0; index < readerNames.Count; ++index)
         {
           // The name strings are allocated in unmanaged memory because the struct holds raw
           // pointers. They are freed in the finally block, and slots never filled stay zero and
           // are skipped.
-          namePointers[index] = Marshal.StringToHGlobalUni(stringList[index]);
+          namePointers[index] = Marshal.StringToHGlobalUni(readerNames[index]);
           SmartCardReader.ReaderState state = new SmartCardReader.ReaderState();
           state.ReaderNamePointer = namePointers[index];
           // An unaware current state combined with a zero timeout makes the call report the
           // present state immediately, without waiting.
-          state.CurrentState = 0U;
+          state.CurrentState = SmartCardReader.StateUnaware;
           // This must match the 36-byte SizeConst in ReaderState, or marshalling fails.
           state.Atr = new byte[36];
           states[index] = state;
         }
-        if (SmartCardReader.GetStatusChange(context, 0, states, states.Length) != 0)
+        if (SmartCardReader.GetStatusChange(context, SmartCardReader.NoTimeout, states, states.Length) != 0)
         {
-          foreach (string readerName in stringList)
+          foreach (string readerName in readerNames)
             readerList.Add(new SmartCardReader.ReaderInfo(readerName, false, StringTable.GetText0()));
           return readerList;
         }
@@ -122,7 +122,7 @@ namespace Activation
         {
           SmartCardReader.ReaderState state = states[index];
           // 0x20 is the SCARD_STATE_PRESENT bit of the reported event state.
-          bool cardPresent = (state.EventState & 32U /*0x20*/) > 0U;
+          bool cardPresent = (state.EventState & SmartCardReader.StatePresent) > 0U;
           string atr = StringTable.GetText0();
           if (cardPresent && state.AtrLength > 0U && state.Atr != null)
           {
@@ -130,7 +130,7 @@ namespace Activation
             int length = (int) Math.Min(state.AtrLength, (uint) state.Atr.Length);
             atr = new SoapHexBinary(state.Atr.Take(length).ToArray()).ToString();
           }
-          readerList.Add(new SmartCardReader.ReaderInfo(stringList[index], cardPresent, atr));
+          readerList.Add(new SmartCardReader.ReaderInfo(readerNames[index], cardPresent, atr));
         }
       }
       catch
@@ -149,7 +149,7 @@ namespace Activation
       // lists every reader, with no card.
       if (readerList.Count == 0)
       {
-        foreach (string readerName in stringList)
+        foreach (string readerName in readerNames)
           readerList.Add(new SmartCardReader.ReaderInfo(readerName, false, StringTable.GetText0()));
       }
       return readerList;
