@@ -14,7 +14,7 @@ namespace Activation
   /// </summary>
   internal static class WindowIconSetter
   {
-    private const uint WmSetIcon = 128 /*0x80*/;
+    private const uint WmSetIcon = 0x80;
     private const int IconSmall = 0;
     private const int IconBig = 1;
     private const int IconSmall2 = 2;
@@ -34,11 +34,11 @@ namespace Activation
     [DllImport("user32.dll", EntryPoint = "GetWindow")]
     private static extern nint GetWindow(nint windowHandle, uint command);
 
-    private static System.Collections.Generic.List<IntPtr> FindProcessWindows(int processId)
+    private static List<IntPtr> FindProcessWindows(int processId)
     {
       WindowIconSetter.WindowFilter filter = new WindowIconSetter.WindowFilter();
       filter.processId = processId;
-      filter.windowHandles = new System.Collections.Generic.List<nint>();
+      filter.windowHandles = new List<nint>();
       WindowIconSetter.EnumWindows(new WindowIconSetter.WindowEnumCallback(filter.CollectWindow), IntPtr.Zero);
       return filter.windowHandles;
     }
@@ -52,8 +52,8 @@ namespace Activation
         // Each icon is decoded from a separate stream at its own size. The handles stay valid only
         // inside these using blocks, so the blocks last until the process, whose windows keep
         // using the icons, exits.
-        using (Icon smallIcon = new Icon((Stream) new MemoryStream(iconData), 16, 16))
-        using (Icon largeIcon = new Icon((Stream) new MemoryStream(iconData), 48, 48))
+        using (Icon smallIcon = new Icon(new MemoryStream(iconData), 16, 16))
+        using (Icon largeIcon = new Icon(new MemoryStream(iconData), 48, 48))
         {
           IntPtr smallHandle = smallIcon.Handle;
           IntPtr largeHandle = largeIcon.Handle;
@@ -66,16 +66,16 @@ namespace Activation
             {
               if (process.HasExited)
                 return;
-              System.Collections.Generic.List<IntPtr> windows = WindowIconSetter.FindProcessWindows(process.Id);
+              List<IntPtr> windows = WindowIconSetter.FindProcessWindows(process.Id);
               if (windows.Count > 0)
               {
                 foreach (IntPtr window in windows)
                 {
                   // ICON_SMALL, ICON_SMALL2 and ICON_BIG are all set, so both the title bar and
                   // the taskbar pick up the icon.
-                  WindowIconSetter.SendMessage(window, WmSetIcon, (IntPtr) IconSmall, smallHandle);
-                  WindowIconSetter.SendMessage(window, WmSetIcon, (IntPtr) IconSmall2, smallHandle);
-                  WindowIconSetter.SendMessage(window, WmSetIcon, (IntPtr) IconBig, largeHandle);
+                  WindowIconSetter.SendMessage(window, WmSetIcon, IconSmall, smallHandle);
+                  WindowIconSetter.SendMessage(window, WmSetIcon, IconSmall2, smallHandle);
+                  WindowIconSetter.SendMessage(window, WmSetIcon, IconBig, largeHandle);
                 }
                 ++appliedCount;
               }
@@ -98,7 +98,7 @@ namespace Activation
     private sealed class WindowFilter
     {
       public int processId;
-      public System.Collections.Generic.List<IntPtr> windowHandles;
+      public List<IntPtr> windowHandles;
 
       /// <summary>
       /// Keeps visible windows of the target process that have no owner (GetWindow with GW_OWNER
@@ -110,7 +110,7 @@ namespace Activation
           return true;
         uint windowProcessId;
         WindowIconSetter.GetWindowThreadProcessId(windowHandle, out windowProcessId);
-        if ((int) windowProcessId == this.processId && WindowIconSetter.GetWindow(windowHandle, 4U) == IntPtr.Zero)
+        if (windowProcessId == this.processId && WindowIconSetter.GetWindow(windowHandle, 4U) == IntPtr.Zero)
           this.windowHandles.Add(windowHandle);
         return true;
       }
