@@ -19,31 +19,21 @@ namespace Activation
         /// </summary>
         private static byte[] ReadResource(string suffix)
         {
-            string? text = ResourceAssembly.GetManifestResourceNames().FirstOrDefault((string name) => name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
-            if (text == null)
+            string? resourceName = ResourceAssembly.GetManifestResourceNames().FirstOrDefault(name => name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
+            if (resourceName == null)
             {
                 return Array.Empty<byte>();
             }
 
-            using System.IO.Stream? stream = ResourceAssembly.GetManifestResourceStream(text);
+            using Stream? stream = ResourceAssembly.GetManifestResourceStream(resourceName);
             if (stream == null)
             {
                 return Array.Empty<byte>();
             }
 
-            MemoryStream memoryStream = new MemoryStream();
-            try
-            {
-                stream.CopyTo(memoryStream);
-                return memoryStream.ToArray();
-            }
-            finally
-            {
-                if (memoryStream != null)
-                {
-                    memoryStream.Dispose();
-                }
-            }
+            using var memoryStream = new MemoryStream();
+            stream.CopyTo(memoryStream);
+            return memoryStream.ToArray();
         }
 
         /// <summary>
@@ -57,17 +47,15 @@ namespace Activation
                 return _iconCache;
             }
 
-            byte[] array = ReadResource(StringTable.GetText361());
-            if (array.Length == 0)
+            byte[] iconData = ReadResource(StringTable.GetText361());
+            if (iconData.Length == 0)
             {
-                Bitmap bitmap = new Bitmap(1, 1);
-                _iconCache = bitmap;
-                return bitmap;
+                return _iconCache = new Bitmap(1, 1);
             }
 
             // The memory stream is kept open because an image read this way may need its source
             // stream for the image's whole lifetime.
-            return _iconCache = Image.FromStream(new MemoryStream(array));
+            return _iconCache = Image.FromStream(new MemoryStream(iconData));
         }
 
         public static byte[] LoadBinaryResource()
