@@ -85,7 +85,7 @@ public class ToastForm : Form
     // Statik yardımcılar
     // ------------------------------------------------------------------
     /// <summary>Bir bildirim gösterir ve listede izler.</summary>
-    public static void Show2(ToastContent? n)
+    public static void ShowToast(ToastContent? n)
     {
         // A null content shows nothing. Any failure while creating or showing a card is swallowed.
         if (n is null) return;
@@ -103,7 +103,7 @@ public class ToastForm : Form
     }
 
     /// <summary>Sertifika bilgisinden geçerlilik bildirimi üretir; düğmesi ayrıntıları açar.</summary>
-    public static ToastContent FromReport(TokenReader.CertificateInfo s)
+    public static ToastContent FromCertificate(TokenReader.CertificateInfo s)
     {
         return new ToastContent(
             s.DisplayName == StringTable.GetText0() ? StringTable.GetText171() : s.DisplayName,
@@ -114,11 +114,11 @@ public class ToastForm : Form
                     ? StringTable.GetText175() + s.DaysUntilExpiry.ToString() + StringTable.GetText176()
                     : StringTable.GetText0(),
             StringTable.GetText178(),
-            () => DetailsDialog.OpenReport(s, false, StringTable.GetText0()));
+            () => DetailsDialog.OpenCertificate(s, false, StringTable.GetText0()));
     }
 
     /// <summary>Sertifika bilgisinden düğmesiz, sade bir bildirim üretir.</summary>
-    public static ToastContent FromSimpleReport(TokenReader.CertificateInfo? s)
+    public static ToastContent FromSimpleCertificate(TokenReader.CertificateInfo? s)
     {
         return new ToastContent(
             s != null && s.DisplayName != StringTable.GetText0() ? s.DisplayName : StringTable.GetText179(),
@@ -340,18 +340,18 @@ public class ToastForm : Form
 internal static class DetailsDialog
 {
     /// <summary>Sertifikanın çevrimiçi sayfasını açar; adres yoksa ya da açılamazsa yerel ekranı gösterir.</summary>
-    public static async void OpenReport(TokenReader.CertificateInfo? report, bool silentMode = false, string suffix = "")
+    public static async void OpenCertificate(TokenReader.CertificateInfo? certificate, bool silentMode = false, string suffix = "")
     {
-        if (report is null) return;
+        if (certificate is null) return;
         var sonuc = await ExpiryNotice.RequestAsync(
-            report.DisplayName,
-            report.Position,
-            report.KindLabel,
-            report.PersonalNumber != StringTable.GetText0() ? report.PersonalNumber : report.RegistrationNumber,
-            report.ValidFrom.ToString(StringTable.GetText555()),
-            report.ValidTo.ToString(StringTable.GetText555()),
-            report.IssuerName,
-            report.IsQualified,
+            certificate.DisplayName,
+            certificate.Position,
+            certificate.KindLabel,
+            certificate.PersonalNumber != StringTable.GetText0() ? certificate.PersonalNumber : certificate.RegistrationNumber,
+            certificate.ValidFrom.ToString(StringTable.GetText555()),
+            certificate.ValidTo.ToString(StringTable.GetText555()),
+            certificate.IssuerName,
+            certificate.IsQualified,
             !silentMode);
         string adres = sonuc.GetUrl();
         // The suffix is appended only when there is an address.
@@ -377,11 +377,11 @@ internal static class DetailsDialog
             catch { }
         }
         // Reached when there is no address or the launch threw.
-        Goster(report);
+        Goster(certificate);
     }
 
     /// <summary>Ortadan açılan, gövdesi kopyalanabilir sertifika bilgi ekranı.</summary>
-    private static void Goster(TokenReader.CertificateInfo report)
+    private static void Goster(TokenReader.CertificateInfo certificate)
     {
         using var form = new Form
         {
@@ -414,7 +414,7 @@ internal static class DetailsDialog
         var icerik = new Panel { Dock = DockStyle.Fill, Padding = new Padding(24, 20, 24, 12) };
         icerik.Controls.Add(new Label
         {
-            Text = TokenReader.FormatCertificateDetails(report),
+            Text = TokenReader.FormatCertificateDetails(certificate),
             Font = new Font(StringTable.GetText80(), 10f),
             ForeColor = UiTheme.BorderColor,
             AutoSize = false,
@@ -430,7 +430,7 @@ internal static class DetailsDialog
         kopyala.Click += (_, _) =>
         {
             // Clipboard access can throw when another process holds it. The copy is then skipped.
-            try { Clipboard.SetText(TokenReader.FormatCertificateDetails(report)); } catch { }
+            try { Clipboard.SetText(TokenReader.FormatCertificateDetails(certificate)); } catch { }
         };
         var tek = UiTheme.CreateHoverButton(StringTable.GetText193());
         tek.Location = new Point(196, 8);

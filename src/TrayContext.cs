@@ -45,7 +45,7 @@ public class TrayContext : ApplicationContext
         if (!simdiki.IsAvailable())
         {
             if (onceki.IsAvailable())
-                ToastForm.Show2(ToastForm.CreateBlank());
+                ToastForm.ShowToast(ToastForm.CreateBlank());
         }
         else if (!onceki.IsAvailable())
         {
@@ -53,25 +53,25 @@ public class TrayContext : ApplicationContext
             // offers the setup window.
             if (!TokenLibrary.IsTokenValid(simdiki))
             {
-                ToastForm.Show2(ToastForm.FromPrimaryAction(KurulumuAc));
+                ToastForm.ShowToast(ToastForm.FromPrimaryAction(KurulumuAc));
             }
             else
             {
                 var liste = TokenReader.ReadCertificates();
                 if (liste.Count == 0)
-                    ToastForm.Show2(ToastForm.FromSimpleReport(null));
+                    ToastForm.ShowToast(ToastForm.FromSimpleCertificate(null));
                 foreach (var sertifika in liste)
-                    ToastForm.Show2(ToastForm.FromReport(sertifika));
+                    ToastForm.ShowToast(ToastForm.FromCertificate(sertifika));
             }
         }
         else if (TokenLibrary.CompareTokens(onceki, simdiki) == TokenLibrary.TokenStatus.Stale)
         {
             // Used memory grew: a certificate was loaded, and the last one read is the new one.
-            ToastForm.Show2(ToastForm.FromSimpleReport(TokenReader.ReadCertificates().LastOrDefault()));
+            ToastForm.ShowToast(ToastForm.FromSimpleCertificate(TokenReader.ReadCertificates().LastOrDefault()));
         }
 
         if (simdiki.IsUserPinLocked() && !onceki.IsUserPinLocked())
-            ToastForm.Show2(ToastForm.FromSecondaryAction(KurulumuAc));
+            ToastForm.ShowToast(ToastForm.FromSecondaryAction(KurulumuAc));
         onceki = simdiki;
     }
 
