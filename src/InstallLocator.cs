@@ -128,9 +128,9 @@ internal static class InstallLocator
             // regard to case or surrounding spaces.
             if (!string.IsNullOrWhiteSpace(beklenenSha256))
             {
-                using var SHA256 = System.Security.Cryptography.SHA256.Create();
+                using var sha256 = System.Security.Cryptography.SHA256.Create();
                 using var akis = File.OpenRead(yol);
-                var ozet = new SoapHexBinary(SHA256.ComputeHash(akis)).ToString().ToLowerInvariant();
+                var ozet = new SoapHexBinary(sha256.ComputeHash(akis)).ToString().ToLowerInvariant();
                 if (!ozet.Equals(beklenenSha256.Trim().ToLowerInvariant()))
                 {
                     return (false, StringTable.GetText261());

@@ -112,12 +112,12 @@ internal static class ReportTools
 
         sb.AppendLine(StringTable.GetText609());
         var install = InstallLocator.FindRegistryInstall();
-        sb.AppendLine(StringTable.GetText610() + YesNo(install.Item1));
+        sb.AppendLine(StringTable.GetText610() + YesNo(install.Bulundu));
         // The suffix is added only when an install was found and its version differs from
         // GetText255.
         sb.AppendLine(StringTable.GetText611()
-            + (install.Item2 == StringTable.GetText0() ? StringTable.GetText591() : install.Item2)
-            + (install.Item1 && install.Item3 != StringTable.GetText255() ? StringTable.GetText612() : StringTable.GetText0()));
+            + (install.Yol == StringTable.GetText0() ? StringTable.GetText591() : install.Yol)
+            + (install.Bulundu && install.Surum != StringTable.GetText255() ? StringTable.GetText612() : StringTable.GetText0()));
         bool libraryLoaded = false;
         // Any exception from loading the library is reported as not loaded, so it never aborts the
         // report.

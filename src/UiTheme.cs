@@ -25,7 +25,7 @@ internal static class UiTheme
     public static readonly Color ErrorColor = ColorTranslator.FromHtml(StringTable.GetText317());
     public static readonly Color InfoColor = ColorTranslator.FromHtml(StringTable.GetText318());
     public static readonly Color OutlineColor = ColorTranslator.FromHtml(StringTable.GetText319());
-    public static readonly Color AppRegistry = ColorTranslator.FromHtml(StringTable.GetText320());
+    public static readonly Color GradientStartColor = ColorTranslator.FromHtml(StringTable.GetText320());
     public static readonly Color DisabledColor = ColorTranslator.FromHtml(StringTable.GetText321());
     public static readonly Color LinkColor = ColorTranslator.FromHtml(StringTable.GetText322());
     public static readonly Color NetworkInfo = ColorTranslator.FromHtml(StringTable.GetText323());
@@ -61,8 +61,8 @@ internal static class UiTheme
         // minimized or during layout.
         if (c.Width <= 0 || c.Height <= 0) return;
         // The hovered state uses the Accent to Hover gradient, and the normal state uses
-        // AppRegistry to Accent.
-        var a = yumusak ? AccentColor : AppRegistry;
+        // GradientStartColor to Accent.
+        var a = yumusak ? AccentColor : GradientStartColor;
         var b = yumusak ? HoverColor : AccentColor;
         using var br = new LinearGradientBrush(c, a, b, LinearGradientMode.ForwardDiagonal);
         g.FillRectangle(br, c);
