@@ -146,23 +146,23 @@ namespace Activation
                     TokenLibrary.UnavailableToken);
             }
 
-            var ksm = TokenLibrary.ReadTokenInfo();
-            if (!ksm.IsAvailable())
+            var durum = TokenLibrary.ReadTokenInfo();
+            if (!durum.IsAvailable())
             {
                 return new OpenResult(
                     OpenStatus.NotInitialized,
                     StringTable.GetText195(),
-                    ksm);
+                    durum);
             }
 
             // The token is reported as locked from its flags alone, without spending a login
             // attempt.
-            if (ksm.IsUserPinLocked())
+            if (durum.IsUserPinLocked())
             {
                 return new OpenResult(
                     OpenStatus.Locked,
                     StringTable.GetText196(),
-                    ksm);
+                    durum);
             }
 
             // A null PIN falls back to StringTable text before trimming; surrounding whitespace is
@@ -173,7 +173,7 @@ namespace Activation
                 return new OpenResult(
                     OpenStatus.EmptyInput,
                     StringTable.GetText197(),
-                    ksm);
+                    durum);
             }
 
             // PIN bytes are UTF-8; this array is zeroed in the finally block whether login
@@ -203,7 +203,7 @@ namespace Activation
                         return new OpenResult(
                             OpenStatus.NotInitialized,
                             StringTable.GetText198(),
-                            ksm);
+                            durum);
                     }
                     libInitialized = initRv == CKR_OK;
 
@@ -217,7 +217,7 @@ namespace Activation
                         return new OpenResult(
                             OpenStatus.NotInitialized,
                             StringTable.GetText199(),
-                            ksm);
+                            durum);
                     }
 
                     var slotlar = new uint[slotSayisi];
@@ -229,26 +229,24 @@ namespace Activation
                         return new OpenResult(
                             OpenStatus.NotInitialized,
                             StringTable.GetText200(),
-                            ksm);
+                            durum);
                     }
 
-                    uint sessHandle;
                     // Only the first slot holding a token is used; any other tokens are ignored.
                     rv = C_OpenSession(
                         slotlar[0],
                         CKF_SERIAL_SESSION,
                         IntPtr.Zero,
                         IntPtr.Zero,
-                        out sessHandle);
+                        out hSession);
                     if (rv != CKR_OK)
                     {
                         return new OpenResult(
                             OpenStatus.Failure,
                             StringTable.GetText201(),
-                            ksm);
+                            durum);
                     }
                     sessionOpened = true;
-                    hSession = sessHandle;
 
                     rv = C_Login(hSession, CKU_USER, pinBayt, (uint)pinBayt.Length);
                     if (rv == CKR_OK || rv == CKR_USER_ALREADY_LOGGED_IN)
@@ -284,7 +282,7 @@ namespace Activation
                 return new OpenResult(
                     OpenStatus.Failure,
                     StringTable.GetText202() + pkcs11Hata.Message,
-                    ksm);
+                    durum);
             }
 
             // Uses the login result kept in rv after the lock block ends.
@@ -293,11 +291,11 @@ namespace Activation
                 return new OpenResult(
                     OpenStatus.Success,
                     StringTable.GetText203(),
-                    ksm);
+                    durum);
             }
 
             // Hatalı girişten sonra token durumunu yeniden oku
-            var ksmSonra = TokenLibrary.ReadTokenInfo();
+            var durumSonra = TokenLibrary.ReadTokenInfo();
 
             // Status is read again after the failed login, so the returned token info reflects any
             // lock the attempt caused.
@@ -306,7 +304,7 @@ namespace Activation
                 return new OpenResult(
                     OpenStatus.Expired,
                     StringTable.GetText205(),
-                    ksmSonra);
+                    durumSonra);
             }
 
             if (rv == CKR_PIN_LOCKED)
@@ -314,15 +312,15 @@ namespace Activation
                 return new OpenResult(
                     OpenStatus.Locked,
                     StringTable.GetText204(),
-                    ksmSonra);
+                    durumSonra);
             }
 
             // Every other login failure, including an incorrect PIN, falls through here with the
             // message chosen from the refreshed flags.
             return new OpenResult(
                 OpenStatus.EmptyInput,
-                _yanlisPinMesaji(ksmSonra),
-                ksmSonra);
+                _yanlisPinMesaji(durumSonra),
+                durumSonra);
         }
 
         // ─────────────────────────────────────────────────────────────
@@ -340,15 +338,15 @@ namespace Activation
                     StringTable.GetText194());
             }
 
-            var ksm = TokenLibrary.ReadTokenInfo();
-            if (!ksm.IsAvailable())
+            var durum = TokenLibrary.ReadTokenInfo();
+            if (!durum.IsAvailable())
             {
                 return new PinResult(
                     PinStatus.Unavailable,
                     StringTable.GetText195());
             }
 
-            if (ksm.IsUserPinLocked())
+            if (durum.IsUserPinLocked())
             {
                 return new PinResult(
                     PinStatus.Locked,
@@ -408,13 +406,12 @@ namespace Activation
                             StringTable.GetText200());
                     }
 
-                    uint sessHandle;
                     rv = C_OpenSession(
                         slotlar[0],
                         CKF_RW_SERIAL_SESSION,
                         IntPtr.Zero,
                         IntPtr.Zero,
-                        out sessHandle);
+                        out hSession);
                     if (rv != CKR_OK)
                     {
                         return new PinResult(
@@ -422,7 +419,6 @@ namespace Activation
                             StringTable.GetText201());
                     }
                     sessionOpened = true;
-                    hSession = sessHandle;
 
                     // The old PIN is checked by login first; only if that succeeds, or reports the
                     // PIN expired, is C_SetPIN called, which uses the old PIN again.
@@ -491,9 +487,9 @@ namespace Activation
         /// Picks the message after a failed login: the locked text only when the token is present
         /// and the flag is set.
         /// </summary>
-        private static string _yanlisPinMesaji(TokenLibrary.TokenInfo ksm)
+        private static string _yanlisPinMesaji(TokenLibrary.TokenInfo durum)
         {
-            if (ksm.IsAvailable() && ksm.IsUserPinLocked())
+            if (durum.IsAvailable() && durum.IsUserPinLocked())
                 return StringTable.GetText214();
             return StringTable.GetText215();
         }
