@@ -44,19 +44,19 @@ namespace Activation
     /// Every import names "akisp11". The resolver registered in TryLoadLibrary maps that name to
     /// the file it found, so these calls must not run before it succeeds.
     /// </summary>
-    [DllImport("akisp11", EntryPoint = "C_Initialize")]
+    [DllImport(TokenLibrary.LibraryName, EntryPoint = "C_Initialize")]
     private static extern uint InitializeLibrary(nint reserved);
 
-    [DllImport("akisp11", EntryPoint = "C_Finalize")]
+    [DllImport(TokenLibrary.LibraryName, EntryPoint = "C_Finalize")]
     private static extern uint FinalizeLibrary(nint reserved);
 
-    [DllImport("akisp11", EntryPoint = "C_GetSlotList")]
+    [DllImport(TokenLibrary.LibraryName, EntryPoint = "C_GetSlotList")]
     private static extern uint GetSlotList(bool tokenPresent, [Out] uint[] slots, ref uint count);
 
-    [DllImport("akisp11", EntryPoint = "C_GetSlotList")]
+    [DllImport(TokenLibrary.LibraryName, EntryPoint = "C_GetSlotList")]
     private static extern uint GetSlotList(bool tokenPresent, nint slots, ref uint count);
 
-    [DllImport("akisp11", EntryPoint = "C_GetTokenInfo")]
+    [DllImport(TokenLibrary.LibraryName, EntryPoint = "C_GetTokenInfo")]
     private static extern uint GetTokenInfo(uint slotId, nint info);
 
     public static string LibraryPath
