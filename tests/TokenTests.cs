@@ -86,8 +86,8 @@ public class TokenTests
     public void ReadCertificates_FindsIdentityNumbersAndValidity()
     {
         StandIns.Token("/CN=Ayse Test/serialNumber=10000000146", "/CN=Firma/serialNumber=1234567890", "/CN=Uzun/serialNumber=100000001460");
-        var list = TokenReader.ReadCertificates(out bool loggedIn);
-        Assert.True(loggedIn);
+        var list = TokenReader.ReadCertificates(out bool slotRead);
+        Assert.True(slotRead);
         Assert.Equal(3, list.Count);
         Assert.Equal("10000000146", list[0].PersonalNumber);
         Assert.Equal(StringTable.GetText0(), list[0].RegistrationNumber);
